@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds a static areaSize of 20 and a private Cell type with a center, width and height; Start is
+/// empty.
+/// </summary>
+public class IdleSpotSelector : MonoBehaviour
+{
+    public static float areaSize = 20;
+
+    // Compute areas around idle spots.
+    struct Cell
+    {
+        public Vector3 center;
+        public float width;
+        public float height;
+    }
+
+    void Start ()
+    {
+	}
+}

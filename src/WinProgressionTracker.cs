@@ -1,0 +1,200 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
+using Random = UnityEngine.Random;
+
+[RequireComponent(typeof(AgentSpawner))]
+public class WinProgressionTracker : ProgressionTracker
+{
+    [SerializeField]
+    private SteamIntegration.Achivement achievementToTrigger;
+
+    [SerializeField]
+    private string winLevelName;
+
+    [SerializeField]
+    private AICustomerPersona.Faction faction;
+
+    [ShowInInspector]
+    private float startBloomIntensity;
+
+    [ShowInInspector]
+    private bool won;
+
+    [ShowInInspector]
+    private bool lost;
+
+    [SerializeField]
+    private float fameTarget = 0.9f;
+
+    [SerializeField]
+    private string loseLevelName = "ActLoseBroke";
+
+    [SerializeField]
+    private float wackynessTime = 20f;
+
+    [SerializeField]
+    private AnimationCurve wackynessProgression =
+        new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+
+    [SerializeField]
+    private float endBloomIntensity = 3f;
+
+    [SerializeField]
+    private float endSaturationIntensity = 0.2f;
+
+    protected override void Start()
+    {
+        base.Start();
+        // Money at or below zero ends the level as a loss, once only.
+        MonoSingleton<Player>.Instance.economy.OnMoneyChange.AddListener(m =>
+        {
+            if (!lost && m <= 0)
+            {
+                lost = true;
+                Lose();
+            }
+        });
+        var go = new GameObject("VignetteCanvas");
+        var cnvs = go.AddComponent<Canvas>();
+        cnvs.renderMode = RenderMode.ScreenSpaceOverlay;
+        OnFameUpdate();
+    }
+
+    protected override void Lose()
+    {
+        SceneTransitioner.LoadScene(loseLevelName);
+    }
+
+    protected override void OnFameUpdate()
+    {
+        // The comparison is strictly greater than the target. The default target is 0.9.
+        if (!won && MonoSingleton<Player>.Instance.GetFame(faction) > fameTarget)
+        {
+            won = true;
+            Win();
+        }
+    }
+
+    protected override void Win()
+    {
+        StartCoroutine(EuphoricSequence());
+    }
+
+    /// <summary>
+    /// Over wackynessTime, bloom and saturation ramp toward their end values. After that, the win
+    /// waits for fame to reach 1.
+    /// </summary>
+    private IEnumerator EuphoricSequence()
+    {
+        MonoSingleton<Player>.Instance.steam.SetUserAchievement(SteamIntegration.Achivement.ReachEuphoria);
+        Debug.LogWarning("Wackyness initiated");
+        var startTime = Time.time;
+        var endTime = startTime + wackynessTime;
+        var vignetteColor = new Color(1, 1, 1, 0);
+        var bloom = CameraController.main.GetComponent<Bloom>();
+        startBloomIntensity = bloom.bloomIntensity;
+        var colorCor = CameraController.main.GetComponent<ColorCorrectionCurves>();
+        var startColorCor = colorCor.saturation;
+
+        var audioTripper = UISystem.instance.GetComponentInChildren<AudioTripController>();
+        if (audioTripper != null)
+        {
+            audioTripper.tripShot.TransitionTo(wackynessTime);
+        }
+
+        while (Time.time < endTime)
+        {
+            // The value runs from 1 down to 0. With wackynessTime 20, at 5 s in the input is 15/20
+            // = 0.75. The default linear curve gives 0.75, so the effects sit 25% of the way
+            // toward their end values.
+            var dt = wackynessProgression.Evaluate((endTime - Time.time) / wackynessTime);
+            vignetteColor.a = (1 - dt) * 0.2f;
+            // Saturation is only changed when bloom exists, so colorCor is assumed present
+            // alongside it.
+            if (bloom != null)
+            {
+                bloom.bloomIntensity = Mathf.Lerp(startBloomIntensity, endBloomIntensity, 1 - dt);
+                colorCor.saturation = Mathf.Lerp(startColorCor, endSaturationIntensity, 1 - dt);
+            }
+            yield return null;
+        }
+        // If fame is already at 1, the win sequence starts now. Otherwise the next fame update
+        // triggers it.
+        if (MonoSingleton<Player>.Instance.GetFame(faction) >= 1f)
+        {
+            StartCoroutine(WinSequence());
+        }
+        else
+        {
+            MonoSingleton<Player>.Instance.OnFameUpdate.AddListener(CheckWon);
+        }
+    }
+
+    private void CheckWon()
+    {
+        // The listener removes itself, so the win sequence starts only once.
+        MonoSingleton<Player>.Instance.OnFameUpdate.RemoveListener(CheckWon);
+        StartCoroutine(WinSequence());
+    }
+
+    private IEnumerator WinSequence()
+    {
+        DayCycle.instance.enabled = false;
+        GetComponent<AgentSpawner>().StopCustomerSpawning();
+        var easel = FindObjectOfType<InteractableEasel>();
+        Debug.Log("Waiting for player to finish painting");
+        // Waits while the easel still holds a painting and can be interacted with, so the player
+        // can finish.
+        yield return new WaitWhile(() => easel.painting != null && easel.IsInteractable());
+        var customers = FindObjectsOfType<AICustomerController>();
+        var interactables = FindObjectsOfType<AgentInteractable>();
+        foreach(var interactable in FindObjectsOfType<AgentInteractable>())
+            interactable.isLocked = true;
+
+        Debug.Log("Waiting for customers");
+        // Customers destroyed since the snapshot count as null and are treated as done.
+        yield return new WaitUntil(() => customers.All(c => c == null || c.isIdle));
+
+        var player = FindObjectOfType<MainCharacterController>();
+        Debug.Log("Waiting for idle player");
+        yield return new WaitUntil(() => player.isIdle);
+
+        Analytics.CustomEvent("onGameOver", new Dictionary<string, object>
+        {
+            {"daysSurvivedInLevel", DayCycle.instance.today.Subtract(DayCycle.instance.sceneStartDateTime).Days},
+            {"victory", true},
+            {"activeScene", SceneManager.GetActiveScene().name}
+        });
+
+        var tripper = UISystem.instance.GetComponentInChildren<AudioTripController>();
+        if (tripper != null)
+        {
+            tripper.mainShot.TransitionTo(2f);
+        }
+
+        MonoSingleton<Player>.Instance.steam.SetUserAchievement(achievementToTrigger);
+        // Loading starts first. The bloom then eases back to its pre-euphoria value over 2 s,
+        // while the curtains close.
+        SceneTransitioner.LoadScene(winLevelName);
+        var cam = CameraController.main.GetComponent<Bloom>();
+        if (cam != null)
+        {
+            var startBloom = cam.bloomIntensity;
+            var startTime = Time.time;
+            while (Time.time < startTime+2)
+            {
+                cam.bloomIntensity = Mathf.Lerp(startBloom, startBloomIntensity, ((Time.time-startTime)/2));
+                yield return null;
+            }
+        }
+
+    }
+}
