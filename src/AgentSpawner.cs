@@ -178,7 +178,7 @@ public class AgentSpawner : MonoBehaviour
 
     private void DayEnd(DayCycleEvent.Context context)
     {
-
+        foreach (var customer in FindObjectsOfType<AICustomerController>()) customer.SendMessage("OnDayOver");
         Debug.Log("DAY ends!");
     }
 

@@ -52,7 +52,7 @@ public class CanvasPainter : MonoBehaviour {
 		renderTex = new ObservableValue<RenderTexture>();
 	}
 
-	void Initialize() {
+	public void Initialize() {
 		clearShader = new Material(Shader.Find("Hidden/ClearShader"));
 
 		rectTransform = GetComponent<RectTransform>();

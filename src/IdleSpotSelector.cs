@@ -19,4 +19,10 @@ public class IdleSpotSelector : MonoBehaviour
     void Start ()
     {
 	}
+
+    // A random floor point in the square of areaSize around the world origin.
+    public Vector3 GetSpot()
+    {
+        return new Vector3(Random.Range(-areaSize, areaSize) / 2, 0, Random.Range(-areaSize, areaSize) / 2);
+    }
 }

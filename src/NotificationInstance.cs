@@ -29,7 +29,7 @@ public class NotificationInstance : MonoBehaviour
     /// </summary>
     public float height { get { return popupBubble.sizeDelta.y * popupBubble.localScale.y; } }
 
-    public virtual IEnumerator PlaySequence(Transform followPoint)
+    public virtual IEnumerator PlaySequence(Transform followPoint = null)
     {
         yield return null;
     }

@@ -251,9 +251,9 @@ public class Player : MonoSingleton<Player>
 
         playerData.money.Value = playerSaveData.money;
         if(playerSaveData.sprayToolUnlocked)
-            UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false).GetComponentInChildren<CanvasPainter>().EnableSprayTool(showHideText: false);
+            UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false).GetComponentInChildren<CanvasPainter>().EnableSprayTool(highlight: false);
         if (playerSaveData.lazyToolUnlocked)
-            UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false).GetComponentInChildren<CanvasPainter>().EnableLazyBrushTool(showHideText: false);
+            UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false).GetComponentInChildren<CanvasPainter>().EnableLazyBrushTool(highlight: false);
         if (playerSaveData.easelPainting.hasPainting)
         {
             var easelIndexer = FindObjectOfType<InteractableEasel>();

@@ -22,7 +22,7 @@ public class ShowIntroductionNotification : MonoBehaviour
     {
         
         var popUp = UISystem.instance.speechManager.CreateTimedNotification("Introduction",
-            "Click the easel to start painting.", 13f, image: introductionSprite);
+            "Click the easel to start painting.", 13f, InformationInstance.NotificationType.Info, introductionSprite);
         // The notification runs its own coroutine, so it keeps playing independently of this
         // component.
         popUp.StartCoroutine(popUp.PlaySequence());

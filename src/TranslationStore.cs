@@ -5,6 +5,8 @@ using System.Linq;
 using System.Xml.Serialization;
 using UnityEngine.Events;
 using System.IO;
+using System.Reflection;
+using UnityEngine.SceneManagement;
 
 [ResourceSingleton]
 public class TranslationStore : MonoSingleton<TranslationStore>
@@ -37,6 +39,8 @@ public class TranslationStore : MonoSingleton<TranslationStore>
 	void Awake()
 	{
 		Translations = new Dictionary<string, string>();
+		onLanguageChanged.AddListener(TranslateLiveObjects);
+		SceneManager.sceneLoaded += (scene, mode) => TranslateLiveObjects();
 		// A saved "Language" preference wins; otherwise the first entry marked primary is loaded,
 		// and First throws if none is primary.
 		LoadTranslation(PlayerPrefs.GetString("Language", translations.First(t => t.primary).key));
@@ -94,6 +98,34 @@ public class TranslationStore : MonoSingleton<TranslationStore>
 			return sceneName + "." + objectName + "." + path + "." + field.DeclaringType.Name + "." + field.Name;
 		}
 		return sceneName + "." + objectName + "." + field.DeclaringType.Name + "." + field.Name;
+	}
+
+	// Every [Translateable] field of the live scripts gets its text under the GetXmlString key;
+	// array elements add their index. A field whose keys the file lacks is left as it is.
+	void TranslateLiveObjects()
+	{
+		foreach (MonoBehaviour component in FindObjectsOfType<MonoBehaviour>())
+			for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!field.IsDefined(typeof(TranslateableAttribute), true))
+						continue;
+					string key = GetXmlString(component.transform, field, component.gameObject.scene.name, component.transform.root.name);
+					object value = field.GetValue(component);
+					if (field.FieldType == typeof(string) && Translations.ContainsKey(key))
+						field.SetValue(component, this[key]);
+					else if (value is ITranslateable && HasKeysUnder(key))
+						((ITranslateable)value).Translate(key);
+					else if (value is ITranslateable[])
+						for (int i = 0; i < ((ITranslateable[])value).Length; i++)
+							if (HasKeysUnder(key + "." + i))
+								((ITranslateable[])value)[i].Translate(key + "." + i);
+				}
+	}
+
+	bool HasKeysUnder(string prefix)
+	{
+		return Translations.Keys.Any(k => k.StartsWith(prefix + "."));
 	}
 
 	[RuntimeInitializeOnLoadMethodAttribute]

@@ -1,0 +1,30 @@
+using System.Xml;
+using UnityEngine;
+
+/// <summary>
+/// What the review screen shows: a title, the reviewed painting and the review text (content). The
+/// painting and content are filled in when the review opens; only the title is translated.
+/// </summary>
+[System.Serializable]
+public class WinUIConfiguration : ITranslateable
+{
+    [Translateable] public string title;
+    public Texture2D painting;
+    public string content;
+
+    public void Translate(string xml)
+    {
+        title = MonoSingleton<TranslationStore>.Instance[xml + ".title"];
+    }
+
+    public void Write(string xml, XmlWriter writer)
+    {
+        writer.WriteWhitespace(System.Environment.NewLine + "\t");
+        writer.WriteComment("review screen title '" + title + "'");
+        writer.WriteWhitespace(System.Environment.NewLine + "\t");
+        writer.WriteStartElement("field");
+        writer.WriteAttributeString("id", xml + ".title");
+        writer.WriteString(title.Replace('<', '[').Replace('>', ']'));
+        writer.WriteEndElement();
+    }
+}
