@@ -19,7 +19,7 @@ public class AgentCoroutineState : AgentActionSystem.State
 
     public AgentCoroutineState(Func<Context, IEnumerator> routine)
     {
-        action = routine;
+        action = routine ?? Coroutine;
     }
 
     public override bool LateUpdate(Context context)

@@ -121,6 +121,8 @@ public class BasicProgressionTracker : ProgressionTracker
 
         var critic = spawner.SpawnSpecial<ProgressionAgentController>(criticName);
         critic.target = target;
+        // The critic comes in mid-act, after the scene's texts were translated.
+        MonoSingleton<TranslationStore>.Instance.TranslateLiveObjects();
         critic.OnOpenReview.AddListener((sprite, nextLevel, display) =>
         {
             UISystem.instance.PushPanelState(UISystem.Panel.WIN);

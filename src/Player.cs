@@ -198,7 +198,7 @@ public class Player : MonoSingleton<Player>
         if (easel.painting != null)
         {
             var panel = UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false);
-            var painter = panel.GetComponentInChildren<CanvasPainter>();
+            var painter = panel.GetComponentInChildren<CanvasPainter>(true);
             var painting = painter.GetCanvasCopy();
             
             playerSaveData.easelPainting = new SerializedEaselPainting() {
@@ -251,15 +251,15 @@ public class Player : MonoSingleton<Player>
 
         playerData.money.Value = playerSaveData.money;
         if(playerSaveData.sprayToolUnlocked)
-            UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false).GetComponentInChildren<CanvasPainter>().EnableSprayTool(highlight: false);
+            UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false).GetComponentInChildren<CanvasPainter>(true).EnableSprayTool(highlight: false);
         if (playerSaveData.lazyToolUnlocked)
-            UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false).GetComponentInChildren<CanvasPainter>().EnableLazyBrushTool(highlight: false);
+            UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false).GetComponentInChildren<CanvasPainter>(true).EnableLazyBrushTool(highlight: false);
         if (playerSaveData.easelPainting.hasPainting)
         {
             var easelIndexer = FindObjectOfType<InteractableEasel>();
             easelIndexer.StartNewPainting();
             var panel = UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false);
-            var painter = panel.GetComponentInChildren<CanvasPainter>();
+            var painter = panel.GetComponentInChildren<CanvasPainter>(true);
             Debug.Log("Going for: " + easelIndexer.painting.GetComponent<MeshRenderer>());
             painter.NewPainting(easelIndexer.painting.GetComponent<MeshRenderer>(), playerSaveData.easelPainting.GetTexture(), new StrokeRecorder(playerSaveData.easelPainting.strokeRecord));
         }

@@ -102,7 +102,7 @@ public class TranslationStore : MonoSingleton<TranslationStore>
 
 	// Every [Translateable] field of the live scripts gets its text under the GetXmlString key;
 	// array elements add their index. A field whose keys the file lacks is left as it is.
-	void TranslateLiveObjects()
+	public void TranslateLiveObjects()
 	{
 		foreach (MonoBehaviour component in FindObjectsOfType<MonoBehaviour>())
 			for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)

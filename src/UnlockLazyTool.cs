@@ -55,7 +55,7 @@ public class UnlockLazyTool : MonoBehaviour
             unlocked = true;
             Debug.Log("Unlock!");
             UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false)
-                .GetComponentInChildren<CanvasPainter>()
+                .GetComponentInChildren<CanvasPainter>(true)
                 .EnableLazyBrushTool(true);
             StartCoroutine(Sequence());
         }
