@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Boots the game through the example host, in a fresh temporary data folder, with the log captured.
+public abstract class GameTest : IDisposable
+{
+    protected readonly string persistent = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    protected readonly StringWriter log = new StringWriter();
+    readonly TextWriter console = Console.Out;
+
+    protected GameTest()
+    {
+        Console.SetOut(log);
+        Host.Setup(persistent);
+        EngineHost.Boot("main");
+        EngineHost.Run(3);
+    }
+
+    // Runs host command lines and returns what they printed.
+    protected string Do(params string[] lines)
+    {
+        var output = new StringWriter();
+        foreach (var line in lines)
+            Host.Execute(line, output);
+        return output.ToString();
+    }
+
+    protected string Screen() => Do("screen");
+
+    protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+    // Starts a new game and waits until the act has loaded and its curtains are open.
+    protected void NewGame()
+    {
+        Do("click StartButton");
+        EngineHost.Run(14);
+        Assert.Equal("Act1.1", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        Console.SetOut(console);
+        try { Directory.Delete(persistent, true); } catch (IOException) { }
+    }
+}
