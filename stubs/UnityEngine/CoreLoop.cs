@@ -261,8 +261,11 @@ namespace UnityEngine
 				foreach (var b in fresh)
 					if (!b.started && b.enabledState && !b.destroyed && b.go.Live) { b.started = true; Call(b, "Start"); }
 			}
-			Each("FixedUpdate");
-			Resume(1);
+			while (Time.TakeFixedStep())
+			{
+				Each("FixedUpdate");
+				Resume(1);
+			}
 			Each("Update");
 			RunInvokes();
 			Resume(0);

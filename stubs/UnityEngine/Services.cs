@@ -20,16 +20,25 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1;
 		public static int frameCount { get; private set; }
 		internal static float levelLoadTime;
+		static float fixedPending;
+
+		// FixedUpdate runs once per fixedDeltaTime of scaled time: not at all while timeScale is 0.
+		internal static bool TakeFixedStep()
+		{
+			if (fixedPending < fixedDeltaTime) return false;
+			fixedPending -= fixedDeltaTime;
+			return true;
+		}
 
 		internal static void Advance(float dt)
 		{
 			frameCount++;
 			unscaledDeltaTime = dt; unscaledTime += dt;
-			deltaTime = dt * timeScale; time += deltaTime;
+			deltaTime = dt * timeScale; time += deltaTime; fixedPending += deltaTime;
 		}
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = 0;
+			time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = fixedPending = 0;
 			fixedDeltaTime = 0.02f; timeScale = 1; frameCount = 0;
 		}
 	}
