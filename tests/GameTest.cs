@@ -38,8 +38,16 @@ public abstract class GameTest : IDisposable
     protected void NewGame()
     {
         Do("click StartButton");
-        EngineHost.Run(14);
-        Assert.Equal("Act1.1", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        RunUntilActive("Act1.1");
+        EngineHost.Run(2.5f);
+    }
+
+    protected static string Active => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+    protected static void RunUntilActive(string scene)
+    {
+        for (int i = 0; i < 160 && Active != scene; i++) EngineHost.Run(0.25f);
+        Assert.Equal(scene, Active);
     }
 
     public void Dispose()

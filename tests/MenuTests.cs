@@ -11,15 +11,8 @@ public class MenuTests : GameTest
 
     bool Shows(string line) => ("\n" + Screen()).Contains("\n" + line + "\n");
 
-    static string Active => SceneManager.GetActiveScene().name;
 
     // The act change takes about 27 s of frames (it runs at the camera reset's slow motion).
-    static void RunUntilActive(string scene)
-    {
-        for (int i = 0; i < 160 && Active != scene; i++) EngineHost.Run(0.25f);
-        Assert.Equal(scene, Active);
-    }
-
     void StartAct()
     {
         Do("click StartButton");
