@@ -79,7 +79,10 @@ public static class MenuContent
         var passparnim = Build.Add<Animator>(passepartout.gameObject);
         Build.Add<Image>(passepartout.gameObject);
 
-        var canvas = Build.Rect("Canvas", panel, 560, 400, 480, 360);
+        // The brushes work in canvas pixels from its lower-left corner: the pivot sits there.
+        var canvas = Build.Rect("Canvas", panel, 320, 220, 480, 360);
+        canvas.pivot = Vector2.zero;
+        canvas.position = new Vector3(320, 220, 0);
         Build.Add<RawImage>(canvas.gameObject);
         var painter = Build.Add<CanvasPainter>(canvas.gameObject);
         painter.passparnim = passparnim;

@@ -146,11 +146,12 @@ public class InteractableEasel : AgentInteractable
                 // this one walks over.
                 result.paintingPlacementLocation.SendMessage("OnAgentBeginInteract");
 
-                // Avoidance priority drops to 0 for the walk and returns to 50 on arrival; each
+                // The agent navigates again for the walk (the interaction had made it an obstacle),
+                // with avoidance priority 0 until it returns to 50 on arrival; each
                 // custom state returns false from LateUpdate so the sequence advances after one
                 // frame.
                 iContext.actionQueue.QueueAction(new AgentStateSequence(
-                    new AgentCustomState() { onEnter = new Command() { func = (ctx, o) => ctx.navAgent.avoidancePriority = 0 }, onLateUpdate = new CommandB() { func = (ctx, o) => false } },
+                    new AgentCustomState() { onEnter = new Command() { func = (ctx, o) => { ctx.navAgent.GetComponent<NavMeshObstacle>().enabled = false; ctx.navAgent.enabled = true; ctx.navAgent.avoidancePriority = 0; } }, onLateUpdate = new CommandB() { func = (ctx, o) => false } },
                     new AgentMoveToState(result.paintingPlacementLocation.GetComponent<InteractablePainting>().interactionPoint),
                     new AgentTurnToMatchRotation(result.paintingPlacementLocation.GetComponent<InteractablePainting>().GetInteractionRotation(iContext.agent)),
                     new AgentCustomState() { onEnter = new Command() { func = (ctx, o) => ctx.navAgent.avoidancePriority = 50 }, onLateUpdate = new CommandB() { func = (ctx, o) => false } },

@@ -68,7 +68,7 @@ public class Painting : MonoBehaviour {
 		source = canvas;
 		GetComponent<MeshRenderer>().material.mainTexture = source;
 		evaluator = CanvasEvaluator.StartEvaluation(this, source, strokeRecord, colorsUsed.ToArray(),
-			s => Debug.Log("Painting evaluated: originality " + s.originality + ", color complexity " + s.colorComplexity + ", base price " + s.basePrice));
+			s => Debug.Log("Painting evaluated: originality " + s.originality + ", color complexity " + s.colorComplexity + ", brush strokes " + s.brushStrokes + ", base price " + s.basePrice));
 	}
 
 	/// <summary>

@@ -44,7 +44,7 @@ public class SprayBrushTool : BrushTool {
 	protected override void OnDrawUpdate(Vector2 canvasMousePos, Vector2 rectSize, StrokeRecorder strokeRecorder) {
 		// Painting only starts if the press lands inside the canvas rect; a press that begins
 		// outside never paints until released and pressed again.
-		if (beginPainting == false && Input.GetButton("Fire1")) {
+		if (beginPainting == false && Input.GetButtonDown("Fire1")) {
 			if (new Rect(Vector2.zero, rectSize).Contains(canvasMousePos)) {
 				beginPainting = true;
 			}
