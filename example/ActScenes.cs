@@ -151,11 +151,13 @@ public static class ActScenes
         var door = At("Door", null, new Vector3(-6.2f, 0, -2.5f), 90, typeof(Animator));
         Build.Go("DoorBlock", door.transform, typeof(NavMeshObstacle));
         Build.Add<OpenDelay>(door).doorSound = Build.Source(door, "DoorCreak", 1.5f);
+        Build.Add<DoorAnimation>(door);
         var lamp = At("Lamp", null, new Vector3(0, 3, 0), 0, typeof(Light));
         lamp.GetComponent<Light>().intensity = 1;
         lamp.GetComponent<Light>().range = 10;
         var flicker = Build.Add<LightPropertyAnimator>(lamp);
         flicker.intensity = new AnimationCurve(new Keyframe(0, 0, 0, 0), new Keyframe(30, 0.2f, 0, 0), new Keyframe(60, -0.1f, 0, 0), new Keyframe(90, 0, 0, 0));
+        flicker.intensity.postWrapMode = WrapMode.Loop;
         var trailer = At("TrailerCamera", null, new Vector3(0, 4, -5), 0);
         var trailerCam = Build.Go("Camera", trailer.transform, typeof(Camera), typeof(Animator));
         trailerCam.GetComponent<Camera>().enabled = false;
@@ -283,11 +285,13 @@ public static class ActScenes
         return slots;
     }
 
-    // Floor triggers choosing the footstep sounds: wood in the room, carpet by the bed, stone in the street.
+    // Floor triggers choosing the footstep sounds: wood in the room around the carpet by the bed (so stepping
+    // off the carpet enters wood again), stone in the street.
     internal static void FootstepTriggers()
     {
-        Trigger("Wood", new Vector3(0, 0.25f, 0), new Vector3(12.4f, 0.5f, 6.6f));
-        Trigger("Carpet", new Vector3(4.8f, 0.25f, 2.1f), new Vector3(2.4f, 0.5f, 2.2f));
+        Trigger("Wood", new Vector3(-1.3f, 0.25f, 0), new Vector3(9.8f, 0.5f, 6.6f));
+        Trigger("Wood", new Vector3(4.9f, 0.25f, -1.35f), new Vector3(2.6f, 0.5f, 3.9f));
+        Trigger("Carpet", new Vector3(4.8f, 0.25f, 1.95f), new Vector3(2.4f, 0.5f, 2.7f));
         Trigger("Stone", new Vector3(-8.1f, 0.25f, -2.5f), new Vector3(3.8f, 0.5f, 3));
     }
 
@@ -321,10 +325,26 @@ public static class ActScenes
         tone.AmbienceLoop1 = Build.Source(Build.Go("Loop1", tone.transform), "RoomQuiet", 60);
         tone.AmbienceLoop2 = Build.Source(Build.Go("Loop2", tone.transform), "RoomMurmur", 60);
         tone.AmbienceLoop3 = Build.Source(Build.Go("Loop3", tone.transform), "RoomCrowd", 60);
+        foreach (var loop in new[] { tone.AmbienceLoop1, tone.AmbienceLoop2, tone.AmbienceLoop3 })
+            loop.loop = loop.playOnAwake = true;
         tone.AmbienceClip = Build.Source(Build.Go("Clip", tone.transform), "Cough", 1);
         tone.RandomSound = new[] { Build.Clip("Cough", 1), Build.Clip("Creak", 1) };
         tone.AmbienceLoopVolume = 0.5f;
         tone.FadeSpeed = 0.2f;
         tone.IntervalCountdownSet = 30;
+    }
+}
+
+// Stands in for the door's animator state and its clip events: the "Trigger" plays the opening clip, whose
+// events sound the door at its start (PlayDoorSound) and clear the way at its end (OnDoorOpen).
+public class DoorAnimation : MonoBehaviour
+{
+    const float ClipLength = 1.5f;
+    float left = -1;
+
+    void Update()
+    {
+        if (left < 0 && GetComponent<Animator>().GetBool("Trigger")) { left = ClipLength; SendMessage("PlayDoorSound"); }
+        else if (left > 0 && (left -= Time.deltaTime) <= 0) SendMessage("OnDoorOpen");
     }
 }

@@ -65,7 +65,9 @@ public static class Agents
     static GameObject Customer(string name, string kind, F faction, F parent, int budget, float fame, float speed, Sprite portrait)
     {
         var go = Build.Go(name, null, typeof(NavMeshAgent), typeof(NavMeshObstacle), typeof(CapsuleCollider));
-        Build.Add<CustomerFootstepDelegator>(Body(go, speed));
+        var model = Body(go, speed);
+        Build.Add<CustomerFootstepDelegator>(model);
+        Build.Add<WalkAnimation>(model);
         go.GetComponent<NavMeshObstacle>().enabled = false;
         var voice = Build.Source(go, kind + "Voice", 1.5f);
         var footsteps = Build.Source(go, kind + "Step", 0.3f);
@@ -133,5 +135,22 @@ public static class Agents
         Build.Set(critic, "secondaryNextLevel", second);
         Build.Set(critic, "uiSecondaryNextLevelButtonText", secondText);
         return go;
+    }
+}
+
+// Stands in for the walk cycle's clip events on a customer's model: while the agent moves, a step event
+// (PlayFootstepSound) every half second and a mumble event (PlayMumbleSound) every second step.
+public class WalkAnimation : MonoBehaviour
+{
+    float left;
+    int steps;
+
+    void Update()
+    {
+        if (GetComponentInParent<NavMeshAgent>().velocity.sqrMagnitude < 0.01f) { left = 0; return; }
+        if ((left -= Time.deltaTime) > 0) return;
+        left = 0.5f;
+        SendMessage("PlayFootstepSound");
+        if (++steps % 2 == 0) SendMessage("PlayMumbleSound");
     }
 }

@@ -12,8 +12,8 @@ public class LanguageDropdown : MonoBehaviour {
         Dropdown dropdown = GetComponent<Dropdown>();
         dropdown.ClearOptions();
         dropdown.AddOptions(MonoSingleton<TranslationStore>.Instance.translations.OrderBy(t => t.name).Select(t => t.name).ToList());
-        // This preselects the primary translation and throws if none is marked primary.
-        dropdown.value = dropdown.options.IndexOf(dropdown.options.First(o => o.text.Equals(MonoSingleton<TranslationStore>.Instance.translations.First(t => t.primary).name)));
+        // This preselects the translation currently loaded.
+        dropdown.value = dropdown.options.IndexOf(dropdown.options.First(o => o.text.Equals(MonoSingleton<TranslationStore>.Instance.translations.First(t => t.key == MonoSingleton<TranslationStore>.Instance.currentKey).name)));
         dropdown.RefreshShownValue();
         dropdown.onValueChanged.AddListener(i =>
         {

@@ -63,6 +63,8 @@ namespace UnityEngine
 		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
 	[Serializable]
 	public class AnimationCurve
 	{
@@ -71,11 +73,15 @@ namespace UnityEngine
 
 		public Keyframe[] keys { get => (Keyframe[])m_Curve.Clone(); set => m_Curve = value.OrderBy(k => k.time).ToArray(); }
 		public int length => m_Curve.Length;
+		// After the last key a looping curve starts over from its first key; otherwise it holds the last value.
+		public WrapMode postWrapMode { get; set; }
 
 		public float Evaluate(float time)
 		{
 			var k = m_Curve;
 			if (k.Length == 0) return 0f;
+			float span = k[k.Length - 1].time - k[0].time;
+			if (postWrapMode == WrapMode.Loop && time > k[k.Length - 1].time && span > 0) time = k[0].time + (time - k[0].time) % span;
 			if (time <= k[0].time) return k[0].value;
 			if (time >= k[k.Length - 1].time) return k[k.Length - 1].value;
 			int i = 0;

@@ -25,6 +25,7 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
+		public bool playOnAwake { get; set; } = true;
 		public bool mute { get; set; }
 		public float spatialBlend { get; set; }
 		public float panStereo { get; set; }
@@ -35,6 +36,9 @@ namespace UnityEngine
 		[NonSerialized] float delay, oneShotLeft;
 
 		public bool isPlaying => (playing && !paused) || oneShotLeft > 0;
+
+		// A source set to play on awake starts when it becomes enabled in an active object.
+		void OnEnable() { if (playOnAwake) Play(); }
 
 		public void Play() { playing = clip != null; paused = false; time = 0; delay = 0; }
 		public void PlayDelayed(float delay) { Play(); this.delay = delay; }

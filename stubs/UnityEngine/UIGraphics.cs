@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public sealed class TextGenerator
     {
-        // Nothing is clipped here: the last generation shows the whole text.
+        // How many leading characters of the text the last generation laid out inside the rect.
         public int characterCountVisible { get; internal set; }
     }
 }
@@ -108,7 +108,24 @@ namespace UnityEngine.UI
         public override void Rebuild(CanvasUpdate update)
         {
             base.Rebuild(update);
-            if (update == CanvasUpdate.PreRender) cachedTextGenerator.characterCountVisible = m_Text.Length;
+            if (update == CanvasUpdate.PreRender) cachedTextGenerator.characterCountVisible = VisibleCount();
+        }
+
+        // Lays the text out as the engine's defaults do (wrapped at spaces to the rect's width, lines below its
+        // height cut off), with every glyph half the font size wide and every line the font size tall.
+        int VisibleCount()
+        {
+            Vector2 size = rectTransform.rect.size;
+            int perLine = Mathf.Max(1, (int)(size.x / (m_FontSize * 0.5f))), lines = (int)(size.y / m_FontSize), i = 0;
+            for (int line = 0; line < lines && i < m_Text.Length; line++)
+            {
+                int end = System.Math.Min(m_Text.Length, i + perLine), newline = m_Text.IndexOf('\n', i, end - i);
+                if (newline >= 0) end = newline + 1;
+                else if (end < m_Text.Length && m_Text[end] != ' ' && m_Text.LastIndexOf(' ', end - 1, end - i) > i) end = m_Text.LastIndexOf(' ', end - 1, end - i) + 1;
+                else if (end < m_Text.Length && m_Text[end] == ' ') end++;
+                i = end;
+            }
+            return i;
         }
     }
 
