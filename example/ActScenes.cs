@@ -41,11 +41,11 @@ public static class ActScenes
         new Act { name = "Act2.1", date = "1889-09-02", slots = 6, capacity = 5, minSpawn = 15, maxSpawn = 30,
             baseKind = "Mats", firstKind = "Minimalist", secondKind = "Designer", critic = "Gustave", music = "Act2Theme",
             expenses = Expenses(60, 20, 8, 15), lazyTool = true,
-            toolFactions = new[] { F.Minimalist, F.Designer }, first = F.Minimalist, second = F.Designer, target = 0.5f },
+            first = F.Minimalist, second = F.Designer, target = 0.5f },
         new Act { name = "Act2.2", date = "1889-09-02", slots = 6, capacity = 5, minSpawn = 15, maxSpawn = 30,
             baseKind = "Punk", firstKind = "Expressionist", secondKind = "Aristocrat", critic = "Celestine", music = "Act2Theme",
             expenses = Expenses(60, 20, 8, 15), lazyTool = true,
-            toolFactions = new[] { F.Expressionist, F.Aristocrat }, first = F.Expressionist, second = F.Aristocrat, target = 0.5f },
+            first = F.Expressionist, second = F.Aristocrat, target = 0.5f },
         Act3("Act3.1", "Mats", "Minimalist", "Designer", F.Minimalist, SteamIntegration.Achivement.CompleteAct3_1),
         Act3("Act3.2", "Mats", "Minimalist", "Designer", F.Designer, SteamIntegration.Achivement.CompleteAct3_2),
         Act3("Act3.3", "Punk", "Expressionist", "Aristocrat", F.Expressionist, SteamIntegration.Achivement.CompleteAct3_3),
@@ -55,8 +55,7 @@ public static class ActScenes
     static Act Act3(string name, string baseKind, string firstKind, string secondKind, F faction, SteamIntegration.Achivement achievement) =>
         new Act { name = name, date = "1890-04-07", slots = 8, capacity = 6, minSpawn = 15, maxSpawn = 35,
             baseKind = baseKind, firstKind = firstKind, secondKind = secondKind, critic = "Narcisse", music = "Act3Theme",
-            expenses = Expenses(120, 35, 12, 30), lazyTool = true,
-            toolFactions = new[] { F.Minimalist, F.Designer, F.Expressionist, F.Aristocrat },
+            expenses = Expenses(120, 35, 12, 30),
             winFaction = faction, winAchievement = achievement };
 
     public static void Register()
@@ -99,9 +98,12 @@ public static class ActScenes
             Build.Set(tracker, "winLevelName", "ActWin" + act.name.Substring(3));
             Build.Set(tracker, "fameTarget", 0.9f);
         }
+        // One unlock each, once: the spray can in act 1 at its fame threshold, the steady brush at the start
+        // of act 2 (no fame path: it is on from then on). Another unlocker in a later act would notify again.
         if (act.lazyTool)
-            Tool(Build.Add<UnlockLazyTool>(gm), act.toolFactions);
-        Tool(Build.Add<UnlockSprayTool>(gm), act.toolFactions);
+            Tool(Build.Add<UnlockLazyTool>(gm), new F[0]);
+        else if (act.toolFactions != null)
+            Tool(Build.Add<UnlockSprayTool>(gm), act.toolFactions);
         if (act.intro)
         {
             var intro = Build.Add<ShowIntroductionNotification>(gm);

@@ -131,12 +131,13 @@ public class BasicProgressionTracker : ProgressionTracker
     }
 
     /// <summary>
-    /// The hung painting with the highest base price.
+    /// The hung painting with the highest base price that no customer is judging (one judged now
+    /// may be sold under the critic's eyes).
     /// </summary>
     private InteractablePainting PickPainting()
     {
         return FindObjectsOfType<InteractablePainting>()
-            .Where(p => p.container.hasPainting && p.container.GetPainting().score.valid)
+            .Where(p => p.IsInteractable() && p.container.GetPainting().score.valid)
             .OrderByDescending(p => p.container.GetPainting().score.basePrice)
             .FirstOrDefault();
     }
