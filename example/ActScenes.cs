@@ -129,6 +129,8 @@ public static class ActScenes
         Stand(Build.Add<InteractableBed>(bedGo), new Vector3(4.8f, 0, 1.2f), 0);
 
         Slots(act.slots);
+        // The customers' idle spots: a square on the room's floor (6.6 deep), not the open street.
+        IdleSpotSelector.areaSize = 6;
 
         // The player, with its footsteps.
         var player = At("Passpartout", null, new Vector3(0.5f, 0, -1), 0, typeof(NavMeshAgent), typeof(NavMeshObstacle), typeof(CapsuleCollider), typeof(AgentActionSystem), typeof(MainCharacterController));

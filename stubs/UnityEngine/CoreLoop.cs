@@ -261,8 +261,14 @@ namespace UnityEngine
 				foreach (var b in fresh)
 					if (!b.started && b.enabledState && !b.destroyed && b.go.Live) { b.started = true; Call(b, "Start"); }
 			}
-			Each("FixedUpdate");
-			Resume(1);
+			// The fixed step: one FixedUpdate per fixedDeltaTime of game time passed (none while time
+			// stands still, many a frame at a high timeScale).
+			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
+			{
+				Time.fixedTime += Time.fixedDeltaTime;
+				Each("FixedUpdate");
+				Resume(1);
+			}
 			Each("Update");
 			RunInvokes();
 			Resume(0);

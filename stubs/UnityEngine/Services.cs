@@ -17,6 +17,7 @@ namespace UnityEngine
 		public static float realtimeSinceStartup => unscaledTime;
 		public static float timeSinceLevelLoad => time - levelLoadTime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float fixedTime { get; internal set; }
 		public static float timeScale { get; set; } = 1;
 		public static int frameCount { get; private set; }
 		internal static float levelLoadTime;
@@ -29,7 +30,7 @@ namespace UnityEngine
 		}
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = 0;
+			time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = fixedTime = 0;
 			fixedDeltaTime = 0.02f; timeScale = 1; frameCount = 0;
 		}
 	}
