@@ -13,7 +13,7 @@ using F = AICustomerPersona.Faction;
 
 // Act tests: starts Act1.1 from the menu and waits until its curtains are open (the act change runs
 // in slow motion, longer than GameTest.NewGame waits).
-public abstract class ActTest : GameTest
+public abstract class EconomyActTest : GameTest
 {
     protected void StartAct()
     {
@@ -32,7 +32,7 @@ public abstract class ActTest : GameTest
     }
 }
 
-public class CustomerTests : ActTest
+public class CustomerTests : EconomyActTest
 {
     static PaintingScore Score(string name, float basePrice, float velocity = 0.25f, float complexity = 0.5f) => new PaintingScore
     {

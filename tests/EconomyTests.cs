@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class EconomyTests : ActTest
+public class EconomyTests : EconomyActTest
 {
     PlayerEconomy Economy => Player.Instance.economy;
 
