@@ -30,6 +30,14 @@ public class CreditsUI : MonoBehaviour
     private float creditsDuration = 10f;
 
     /// <summary>
+    /// Hidden until an ending plays its parts, so the credits do not show over the first epilogue.
+    /// </summary>
+    private void Awake()
+    {
+        SetDefaults();
+    }
+
+    /// <summary>
     /// Everything hidden and back to its default colour, ready for the next ending.
     /// </summary>
     public void SetDefaults()

@@ -63,6 +63,7 @@ public class Player : MonoSingleton<Player>
     {
         economy.FlushFresh();
         economy.money = economy.StartMoney;
+        historicalPaintings.Clear();
         foreach (KeyValuePair<AICustomerPersona.Faction, ObservableValue<float>> kv in playerData.fame)
             kv.Value.Value = 0;
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Root of the "menuContent" scene. Shows exactly the panels of the state on top of its stack; an
@@ -47,7 +48,23 @@ public class UISystem : MonoBehaviour
     {
         instance = this;
         DontDestroyOnLoad(transform.root.gameObject);
+        SceneManager.sceneLoaded += OnSceneLoaded;
         ApplyState();
+    }
+
+    private void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
+    /// <summary>
+    /// States pushed by the scene that was replaced (a menu opened during the transition) have no
+    /// one left to pop them.
+    /// </summary>
+    private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        if (mode == LoadSceneMode.Single)
+            Clear();
     }
 
     private void Update()
