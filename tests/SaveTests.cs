@@ -36,7 +36,7 @@ public class SaveTests : GameTest
     }
 
     // Act 2.1 with two paintings hung on slots 1 and 3, one sold, a painting with two strokes on the easel,
-    // both tools unlocked by fame and a fired hint; then saved as the pause menu saves.
+    // the spray can unlocked and a fired hint; then saved as the pause menu saves.
     void PlayAct2AndSave()
     {
         Do("click StartButton");
@@ -57,6 +57,7 @@ public class SaveTests : GameTest
             if (x < 0) strokes.DumpStroke(); else strokes.UpdateStroke(new Vector3(x, 0, 0));
         strokes.DumpStroke();
         Painter.NewPainting(easel.painting.GetComponent<MeshRenderer>(), Tex(Color.yellow), strokes);
+        Painter.EnableSprayTool(false);
         ProgressionTutorials.Instance.SetHints(new[] { new SingleFireNotification { name = "Easel", fired = true } });
         Do("down Cancel", "up Cancel");
         EngineHost.Run(1);
