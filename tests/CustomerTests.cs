@@ -11,18 +11,9 @@ using UnityEngine.UI;
 using Xunit;
 using F = AICustomerPersona.Faction;
 
-// Act tests: starts Act1.1 from the menu and waits until its curtains are open (the act change runs
-// in slow motion, longer than GameTest.NewGame waits).
+// Customer and economy tests: achievements read from the store, and runs until a condition holds.
 public abstract class EconomyActTest : GameTest
 {
-    protected void StartAct()
-    {
-        Do("click StartButton");
-        for (int i = 0; i < 60 && !(SceneManager.GetActiveScene().name == "Act1.1" && Time.timeScale == 1); i++) EngineHost.Run(1);
-        EngineHost.Run(3);
-        Assert.Equal("Act1.1", SceneManager.GetActiveScene().name);
-    }
-
     protected static bool Achieved(string name) => SteamUserStats.GetAchievement(name, out bool got) && got;
 
     protected static void RunUntil(Func<bool> done, float seconds, Action eachFrame = null)
@@ -65,7 +56,7 @@ public class CustomerTests : EconomyActTest
     [Fact]
     public void AHipsterJudgesBothPaintingsDeniedBidCountsAnAcceptedOneSellsAndTheBrokeCustomerLeaves()
     {
-        StartAct();
+        NewGame();
         Hang(0, Score("Sunset", 10000));
         Hang(1, Score("Dawn", 10000));
         AICustomerController customer = null;
@@ -104,7 +95,7 @@ public class CustomerTests : EconomyActTest
     [Fact]
     public void TheExitLetsOneWalkerInAtATimeAndTheDayEndSendsEveryoneHome()
     {
-        StartAct();
+        NewGame();
         var spawn = Find<AgentSpawner>().agentSpawnPoint;
         var walkers = new[] { Customer("Customer.Mats.Henri"), Customer("Customer.Punk.Rosa") };
         EngineHost.Run(1);
@@ -146,7 +137,7 @@ public class CustomerTests : EconomyActTest
     [Fact]
     public void ACustomerJudgesOnlyValidPaintingsItHasNotSeen()
     {
-        StartAct();
+        NewGame();
         Find<AgentSpawner>().StopCustomerSpawning();
         var customer = Customer("Customer.Hipster.Gaston").GetComponent<AICustomerController>();
         Hang(1, null);
@@ -162,7 +153,7 @@ public class CustomerTests : EconomyActTest
     [Fact]
     public void TheSpawnersQueueLeavesOutCustomersAlreadyPresent()
     {
-        StartAct();
+        NewGame();
         Customer("Customer.Hipster.Benjamin");
         EngineHost.Step(1 / 60f);
         var queue = (Queue<string>)Call(Find<AgentSpawner>(), "GetFreshCustomerList");

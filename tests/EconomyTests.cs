@@ -24,7 +24,7 @@ public class EconomyTests : EconomyActTest
     [Fact]
     public void SleepingThroughTheEveningBringsTheWarningThenTheBillsOfTheDay()
     {
-        StartAct();
+        NewGame();
         var day = DayCycle.instance;
         Assert.Equal(new System.DateTime(1889, 3, 4), day.today);
         Economy.AddTransaction(40, Economy.PaintingsSalesCategoryName, "Sunset");
@@ -53,7 +53,7 @@ public class EconomyTests : EconomyActTest
     [Fact]
     public void TheRegisterShowsBothWeeksPerCategoryAndClosesByButtonOrAClickOutside()
     {
-        StartAct();
+        NewGame();
         Economy.AddTransaction(40, Economy.PaintingsSalesCategoryName, "Sunset");
         Do("mouse 1090 140", "down Fire1", "up Fire1");
         EngineHost.Run(4);

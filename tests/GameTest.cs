@@ -38,8 +38,22 @@ public abstract class GameTest : IDisposable
     protected void NewGame()
     {
         Do("click StartButton");
-        RunUntilActive("Act1.1");
-        EngineHost.Run(2.5f);
+        WaitForScene("Act1.1");
+    }
+
+    // An act change takes about 30 s of frames: it runs in the camera reset's slow motion.
+    protected static void WaitForScene(string scene)
+    {
+        RunUntilActive(scene);
+        EngineHost.Run(3);
+    }
+
+    // The program quit and started again on the same data folder.
+    protected void Restart()
+    {
+        Host.Setup(persistent);
+        EngineHost.Boot("main");
+        EngineHost.Run(3);
     }
 
     protected static string Active => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;

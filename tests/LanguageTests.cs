@@ -25,16 +25,14 @@ public class LanguageTests : GameTest
         Assert.Equal("Verkauf", Find<SpeechBubbleManager>().transactionTitle);
 
         // The next run loads the kept language and lists it as the chosen one.
-        Host.Setup(persistent);
-        EngineHost.Boot("main");
-        EngineHost.Run(3);
+        Restart();
         Assert.Equal("de", TranslationStore.Instance.currentKey);
         Do("click SettingsButton");
         Assert.Contains("dropdown LanguageDropdown \"Deutsch\" of [Deutsch, English]", Screen());
 
         Do("click ApplyButton", "click StartButton");
         Assert.Contains("text Title: Erster Akt", ScreensOver(16));
-        SoundTests.StartAct();
+        WaitForScene("Act1.1");
         Assert.Equal(new[] { "Miete", "Wein", "Baguettes", "Farbe" }, Find<AgentSpawner>().playerExpenses.Select(e => e.name));
 
         // A painting on the wall and the Mats' fame: the spray can's notice, the critic and a customer.

@@ -12,22 +12,6 @@ public class MenuTests : GameTest
     bool Shows(string line) => ("\n" + Screen()).Contains("\n" + line + "\n");
 
 
-    // The act change takes about 27 s of frames (it runs at the camera reset's slow motion).
-    void StartAct()
-    {
-        Do("click StartButton");
-        RunUntilActive("Act1.1");
-        EngineHost.Run(2.5f);
-    }
-
-    // A new session of the program in the same data folder.
-    void Reboot()
-    {
-        Host.Setup(persistent);
-        EngineHost.Boot("main");
-        EngineHost.Run(3);
-    }
-
     [Fact]
     public void MainMenuSettingsApplyExitAndStartWithoutASave()
     {
@@ -51,11 +35,11 @@ public class MenuTests : GameTest
     [Fact]
     public void StartOverASaveAsksFirstAndContinueRestoresTheSave()
     {
-        StartAct();
+        NewGame();
         Player.Instance.economy.money = 77;
         Player.Instance.SaveGame();
         EngineHost.Run(0.1f);
-        Reboot();
+        Restart();
 
         Assert.True(Shows("button ContinueButton"));
         Do("click StartButton");
@@ -67,7 +51,7 @@ public class MenuTests : GameTest
         Assert.False(Shows("button ConfirmStartButton"));
         Assert.False(Player.Instance.ShouldInitializeFromSave);
         Assert.Equal(0.35f, Time.timeScale);
-        Reboot();
+        Restart();
 
         Do("click ContinueButton");
         Assert.True(Player.Instance.ShouldInitializeFromSave);
@@ -115,7 +99,7 @@ public class MenuTests : GameTest
     [Fact]
     public void CancelPausesAndTheMenuUnpausesAndExitWaitsForTheSave()
     {
-        StartAct();
+        NewGame();
         File.Delete(Player.SaveFilePath);
         Key("Cancel");
         Assert.True(ActManager.inst.paused);
@@ -171,7 +155,7 @@ public class MenuTests : GameTest
     [Fact]
     public void MainMenuFromThePauseMenuShowsAnEmptyTitleCardAndReturnsToMain()
     {
-        StartAct();
+        NewGame();
         Key("Cancel");
         Do("click MainMenuButton");
         Assert.Equal(UISystem.Panel.BASE, UISystem.instance.panelStates);

@@ -9,12 +9,7 @@ using A = SteamIntegration.Achivement;
 // A game started into "Act1.1", past its slow-motion transition and the player's first ten game minutes.
 public abstract class ActTest : GameTest
 {
-    protected ActTest()
-    {
-        Do("click StartButton");
-        for (int i = 0; i < 80 && SceneManager.GetActiveScene().name != "Act1.1"; i++) EngineHost.Run(0.5f);
-        EngineHost.Run(2.5f);
-    }
+    protected ActTest() => NewGame();
 
     protected Transform PlayerBody => GameObject.FindGameObjectWithTag("Player").transform;
     protected static InteractablePainting Slot(int i) => Find<PaintingSlotIndexer>().containers[i];

@@ -18,21 +18,6 @@ public class ProgressionTests : GameTest
 
     int Count(string line, int from = 0) => Regex.Matches(log.ToString().Substring(from), "^" + Regex.Escape(line) + "\r?$", RegexOptions.Multiline).Count;
 
-    // Waits until that scene is in and its curtains open (a change runs ~30 s under the camera reset's slow motion).
-    void WaitForScene(string name)
-    {
-        for (int i = 0; i < 60 && Scene != name; i++) EngineHost.Run(1);
-        Assert.Equal(name, Scene);
-        EngineHost.Run(3);
-    }
-
-    // GameTest.NewGame waits 14 s only, short of the act change.
-    void StartNewGame()
-    {
-        Do("click StartButton");
-        WaitForScene("Act1.1");
-    }
-
     void LoadAct(string act)
     {
         SceneTransitioner.LoadScene(act);
@@ -53,7 +38,7 @@ public class ProgressionTests : GameTest
     [Fact]
     public void IntroductionTipThenSprayAtItsFameAndSteadyBrushAtTheNextActStartEachOnce()
     {
-        StartNewGame();
+        NewGame();
         Assert.DoesNotContain("Click the easel to start painting.", Screen());
         EngineHost.Run(14); // one game hour is 12.5 s
         Assert.Contains("text Content: Click the easel to start painting.", Screen());
@@ -88,7 +73,7 @@ public class ProgressionTests : GameTest
     [Fact]
     public void CriticWaitsForAFreePaintingReviewsItAndItsButtonsFollowTheirCriteria()
     {
-        StartNewGame();
+        NewGame();
         var slot = HangPainting("Sunrise");
         // A customer judging the painting may buy it: the critic must not come for it meanwhile.
         for (int i = 0; i < 240 && slot.IsInteractable(); i++) EngineHost.Run(0.25f);
@@ -143,7 +128,7 @@ public class ProgressionTests : GameTest
     [Fact]
     public void FamePastTheTargetInActThreeStartsTheEuphoriaThenTheWinScene()
     {
-        StartNewGame();
+        NewGame();
         LoadAct("Act3.1");
         var bloom = CameraController.main.GetComponent<Bloom>();
         var colour = CameraController.main.GetComponent<ColorCorrectionCurves>();
@@ -176,7 +161,7 @@ public class ProgressionTests : GameTest
     [InlineData("Act3.1")]
     public void BrokeLoadsTheLoseSceneOnceWhichClearsTheSaveAndQuits(string act)
     {
-        StartNewGame();
+        NewGame();
         if (act != Scene) LoadAct(act);
         Assert.True(Player.CanContinueGame());
         int mark = log.ToString().Length;

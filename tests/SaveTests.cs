@@ -20,21 +20,6 @@ public class SaveTests : GameTest
 
     static CanvasPainter Painter => UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false).painter;
 
-    // The program quit and started again on the same data folder.
-    void Restart()
-    {
-        Host.Setup(persistent);
-        EngineHost.Boot("main");
-        EngineHost.Run(3);
-    }
-
-    void WaitForScene(string name)
-    {
-        for (int i = 0; i < 60 * 40 && SceneManager.GetActiveScene().name != name; i++) EngineHost.Step(1 / 60f);
-        EngineHost.Run(2);
-        Assert.Equal(name, SceneManager.GetActiveScene().name);
-    }
-
     // Act 2.1 with two paintings hung on slots 1 and 3, one sold, a painting with two strokes on the easel,
     // the spray can unlocked and a fired hint; then saved as the pause menu saves.
     void PlayAct2AndSave()

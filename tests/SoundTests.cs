@@ -18,14 +18,6 @@ public class SoundTests : GameTest
     static Painting BlankPainting() =>
         Painting.Create(new Mesh(), new Texture2D(1, 1), new PaintingScore { name = "P", valid = true, basePrice = 10 });
 
-    // Runs until the clicked new game's act is shown (the load runs in slow motion), then 3 s more.
-    internal static void StartAct()
-    {
-        for (int i = 0; i < 40 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Act1.1"; i++) EngineHost.Run(1);
-        Assert.Equal("Act1.1", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        EngineHost.Run(3);
-    }
-
     [Fact]
     public void VolumeSlidersSetTheMixerAreKeptAndTheLowestStepMutes()
     {
@@ -41,9 +33,7 @@ public class SoundTests : GameTest
         Assert.Equal(-35f, PlayerPrefs.GetFloat("SoundVolume"));
 
         // Kept across runs: the next start sets the mixer and shows the kept values.
-        Host.Setup(persistent);
-        EngineHost.Boot("main");
-        EngineHost.Run(3);
+        Restart();
         Assert.Equal(-20f, Mixer("MusicVolume"));
         Assert.Equal(-80f, Mixer("SoundVolume"));
         Do("click SettingsButton", "slider MusicVolume -35");
@@ -66,7 +56,7 @@ public class SoundTests : GameTest
         EngineHost.Run(2);
         Assert.Same(curtain.CloseCurtain, curtain.CurtainAudioSource.clip);
         Assert.True(curtain.CurtainAudioSource.isPlaying);
-        StartAct();
+        WaitForScene("Act1.1");
         Assert.Equal(0f, crowd.volume);
         Assert.Contains("AudienceController: Telling audience to be quiet", log.ToString());
         var street = Find<AmbienceGenerator>().transform.Find("Loop").GetComponent<AudioSource>();
@@ -91,8 +81,7 @@ public class SoundTests : GameTest
     [Fact]
     public void WalkingOntoAFloorTriggerSwitchesThePlayersFootstepsToItsSurface()
     {
-        Do("click StartButton");
-        StartAct();
+        NewGame();
         var steps = Find<PasspartoutSoundScript>();
         Assert.Same(steps.woodFootsteps, steps.currentFootsteps);
         Do("mouse 1180 440", "down Fire1", "up Fire1");
@@ -137,8 +126,7 @@ public class SoundTests : GameTest
     [Fact]
     public void ActPartsAnswerTheirInput()
     {
-        Do("click StartButton");
-        StartAct();
+        NewGame();
         var door = Find<OpenDelay>();
         var block = door.GetComponentInChildren<NavMeshObstacle>();
         Assert.True(block.enabled);
