@@ -94,7 +94,6 @@ namespace Steamworks
 		static uint written;
 
 		public static void HookScreenshots(bool bHook) => hooked = bHook;
-		public static bool IsScreenshotsHooked() => hooked;
 
 		// pubRGB: 3 bytes a pixel, rows from the top down.
 		public static ScreenshotHandle WriteScreenshot(byte[] pubRGB, uint cubRGB, int nWidth, int nHeight)

@@ -33,26 +33,23 @@ namespace UnityEngine
 		[field: NonSerialized] public float time { get; set; }
 
 		[NonSerialized] bool playing, paused;
-		[NonSerialized] float delay, oneShotLeft;
+		[NonSerialized] float oneShotLeft;
 
 		public bool isPlaying => (playing && !paused) || oneShotLeft > 0;
 
 		// A source set to play on awake starts when it becomes enabled in an active object.
 		void OnEnable() { if (playOnAwake) Play(); }
 
-		public void Play() { playing = clip != null; paused = false; time = 0; delay = 0; }
-		public void PlayDelayed(float delay) { Play(); this.delay = delay; }
+		public void Play() { playing = clip != null; paused = false; time = 0; }
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (clip != null) oneShotLeft = Math.Max(oneShotLeft, clip.length); }
 		public void Stop() { playing = paused = false; time = 0; oneShotLeft = 0; }
 		public void Pause() => paused = playing;
-		public void UnPause() => paused = false;
 
 		internal override void EngineTick()
 		{
 			float dt = Time.deltaTime;
 			oneShotLeft -= dt;
 			if (!playing || paused) return;
-			if (delay > 0) { delay -= dt; return; }
 			time += dt;
 			if (clip == null || time < clip.length) return;
 			if (loop) time = clip.length > 0 ? time % clip.length : 0;

@@ -74,7 +74,7 @@ namespace UnityEngine
 		internal static int deferDepth, assetDepth;
 		internal static SceneData buildingScene;
 
-		internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
+		internal class Invocation { public MonoBehaviour owner; public string method; public float at; }
 
 		internal static void Reset()
 		{
@@ -298,7 +298,7 @@ namespace UnityEngine
 			{
 				if (!invokes.Contains(inv)) continue;
 				if (!Object.Alive(inv.owner)) { invokes.Remove(inv); continue; }
-				if (inv.repeat < 0) invokes.Remove(inv); else inv.at += Math.Max(inv.repeat, 1e-4f);
+				invokes.Remove(inv);
 				var m = FindMethod(inv.owner.GetType(), inv.method, 0);
 				if (m == null) Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
 				else Invoke(inv.owner, m, null);

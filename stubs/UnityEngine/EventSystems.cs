@@ -1,5 +1,5 @@
 // Stand-in for the engine's UnityEngine.EventSystems: UIBehaviour, event data, EventTrigger and the
-// raycaster base. There is no pointer raycasting here: a host or test calls OnPointerEnter/Exit/Click.
+// raycaster base. There is no pointer raycasting here: a host or test calls OnPointerEnter/Click.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -10,7 +10,6 @@ namespace UnityEngine.EventSystems
     {
         protected virtual void Awake() { }
         public virtual bool IsActive() { return isActiveAndEnabled; }
-        public bool IsDestroyed() { return this == null; }
     }
 
     public class EventSystem : UIBehaviour
@@ -61,7 +60,6 @@ namespace UnityEngine.EventSystems
         }
 
         public virtual void OnPointerEnter(PointerEventData eventData) { Execute(EventTriggerType.PointerEnter, eventData); }
-        public virtual void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
         public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 {
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum TextureWrapMode { Repeat, Clamp }
 
 	public class Texture : Object
@@ -18,7 +17,6 @@ namespace UnityEngine
 		internal int w, h;
 		public int width => w;
 		public int height => h;
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
 
 		internal void Alloc(int width, int height)
@@ -43,7 +41,6 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		public TextureFormat format { get; private set; }
-		public int mipmapCount => 1;
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Alloc(width, height); this.format = format; }
@@ -70,7 +67,6 @@ namespace UnityEngine
 			for (int j = 0; j < blockHeight; j++)
 				for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
 		}
-		public void SetPixels32(Color32[] colors) => SetPixels(Array.ConvertAll(colors, c => (Color)c));
 
 		// Copies a block of RenderTexture.active (nothing is on the screen when none is active) to destX, destY.
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
@@ -142,7 +138,6 @@ namespace UnityEngine
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { Alloc(width, height); this.depth = depth; this.format = format; }
 
 		public bool Create() => true;
-		public bool IsCreated() => true;
 		public void Release() { }
 
 		// A released temporary of the same size is handed out again, with whatever pixels it kept.
@@ -194,11 +189,9 @@ namespace UnityEngine
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
 		T Get<T>(string n) => props.TryGetValue(n, out var v) && v is T t ? t : default;
-		public bool HasProperty(string n) => props.ContainsKey(n);
 		public void SetColor(string n, Color v) => props[n] = (Vector4)v;
 		public Color GetColor(string n) => Get<Vector4>(n);
 		public void SetVector(string n, Vector4 v) => props[n] = v;
-		public Vector4 GetVector(string n) => Get<Vector4>(n);
 		public void SetFloat(string n, float v) => props[n] = v;
 		public float GetFloat(string n) => Get<float>(n);
 		public void SetInt(string n, int v) => props[n] = (float)v;

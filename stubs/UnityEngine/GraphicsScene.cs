@@ -20,9 +20,6 @@ namespace UnityEngine
 
 	public class Mesh : Object
 	{
-		public Vector3[] vertices { get; set; } = new Vector3[0];
-		public int[] triangles { get; set; } = new int[0];
-		public Vector2[] uv { get; set; } = new Vector2[0];
 	}
 
 	public class MeshFilter : Component
@@ -57,7 +54,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		const float PixelsPerUnit = 100f;
-		public float fieldOfView { get; set; } = 60f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 
@@ -77,14 +73,6 @@ namespace UnityEngine
 			var t = transform;
 			return t.position + t.right * ((position.x - Screen.width / 2f) / PixelsPerUnit)
 				+ t.up * ((position.y - Screen.height / 2f) / PixelsPerUnit) + t.forward * position.z;
-		}
-
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			var t = transform;
-			var d = position - t.position;
-			return new Vector3(Vector3.Dot(d, t.right) * PixelsPerUnit + Screen.width / 2f,
-				Vector3.Dot(d, t.up) * PixelsPerUnit + Screen.height / 2f, Vector3.Dot(d, t.forward));
 		}
 	}
 

@@ -64,9 +64,6 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition => mouse;
 		public static Vector2 mouseScrollDelta => scroll;
-		public static bool mousePresent => true;
-		public static bool anyKey => held.Count > 0;
-		public static bool anyKeyDown => down.Count > 0;
 
 		public static bool GetButton(string buttonName) => held.Contains(Canonical(buttonName));
 		public static bool GetButtonDown(string buttonName) => down.Contains(Canonical(buttonName));
@@ -77,9 +74,6 @@ namespace UnityEngine
 		public static bool GetKey(string name) => held.Contains(Canonical(name));
 		public static bool GetKeyDown(string name) => down.Contains(Canonical(name));
 		public static bool GetKeyUp(string name) => up.Contains(Canonical(name));
-		public static bool GetMouseButton(int button) => held.Contains("Mouse" + button);
-		public static bool GetMouseButtonDown(int button) => down.Contains("Mouse" + button);
-		public static bool GetMouseButtonUp(int button) => up.Contains("Mouse" + button);
 
 		// "Horizontal": A/LeftArrow and D/RightArrow; "Vertical": S/DownArrow and W/UpArrow; "Mouse ScrollWheel": the scroll.
 		public static float GetAxisRaw(string axisName)
@@ -92,7 +86,6 @@ namespace UnityEngine
 				default: return 0;
 			}
 		}
-		public static float GetAxis(string axisName) => GetAxisRaw(axisName);
 		static float Dir(KeyCode a, KeyCode b) => GetKey(a) || GetKey(b) ? 1 : 0;
 	}
 }

@@ -57,7 +57,6 @@ namespace UnityEngine
 
 		public void ResetPath() { hasPath = false; velocity = Vector3.zero; }
 		public void Move(Vector3 offset) => transform.position += offset;
-		public bool Warp(Vector3 newPosition) { transform.position = newPosition; ResetPath(); return true; }
 
 		internal override void EngineTick()
 		{

@@ -26,7 +26,6 @@ namespace UnityEngine
 			names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI";
 		}
 
-		public static string LayerToName(int layer) => names.TryGetValue(layer, out var n) ? n : "";
 		public static int NameToLayer(string layerName) { foreach (var p in names) if (p.Value == layerName) return p.Key; return -1; }
 		public static int GetMask(params string[] layerNames)
 		{

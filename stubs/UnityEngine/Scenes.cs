@@ -23,13 +23,6 @@ namespace UnityEngine.SceneManagement
 		public bool isLoaded => data != null && data.loaded;
 		public int buildIndex => data?.buildIndex ?? -1;
 		public int handle => data == null ? 0 : data.GetHashCode();
-		public bool IsValid() => data != null;
-		public int rootCount => GetRootGameObjects().Length;
-		public GameObject[] GetRootGameObjects()
-		{
-			var d = data;
-			return Engine.objects.Where(g => g.sceneData == d && g.tr.parentT == null && !g.destroyed).ToArray();
-		}
 		public static bool operator ==(Scene a, Scene b) => a.data == b.data;
 		public static bool operator !=(Scene a, Scene b) => a.data != b.data;
 		public bool Equals(Scene o) => data == o.data;
@@ -62,7 +55,6 @@ namespace UnityEngine.SceneManagement
 		}
 
 		public static int sceneCount => loaded.Count;
-		public static int sceneCountInBuildSettings => buildOrder.Count;
 		public static Scene GetActiveScene() => new Scene(active);
 		public static bool SetActiveScene(Scene scene)
 		{
@@ -71,7 +63,6 @@ namespace UnityEngine.SceneManagement
 			return true;
 		}
 		public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name));
-		public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(loaded.FirstOrDefault(s => s.buildIndex == buildIndex));
 		public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
 
 		public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
@@ -112,7 +103,6 @@ namespace UnityEngine.SceneManagement
 					if (!go.destroyed && go.tr.parentT == null && go.sceneData != ddol) Engine.DestroyNow(go);
 				foreach (var s in loaded) s.loaded = false;
 				loaded.Clear();
-				Time.levelLoadTime = Time.time;
 			}
 			var sd = new SceneData { name = name, buildIndex = buildOrder.IndexOf(name), loaded = true };
 			loaded.Add(sd);

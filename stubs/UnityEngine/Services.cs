@@ -14,12 +14,9 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float realtimeSinceStartup => unscaledTime;
-		public static float timeSinceLevelLoad => time - levelLoadTime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1;
 		public static int frameCount { get; private set; }
-		internal static float levelLoadTime;
 		static float fixedPending;
 
 		// FixedUpdate runs once per fixedDeltaTime of scaled time: not at all while timeScale is 0.
@@ -38,12 +35,10 @@ namespace UnityEngine
 		}
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = fixedPending = 0;
+			time = deltaTime = unscaledTime = unscaledDeltaTime = fixedPending = 0;
 			fixedDeltaTime = 0.02f; timeScale = 1; frameCount = 0;
 		}
 	}
-
-	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, LinuxPlayer = 13 }
 
 	public static class Application
 	{
@@ -66,11 +61,7 @@ namespace UnityEngine
 			}
 		}
 		public static bool isPlaying => true;
-		public static bool isEditor => false;
 		public static string version => "1.0";
-		public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
 		public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
 	}
@@ -125,49 +116,29 @@ namespace UnityEngine
 		public static int GetInt(string key, int defaultValue = 0) => TryGet(key, 'i', out var v) ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
 		public static float GetFloat(string key, float defaultValue = 0) => TryGet(key, 'f', out var v) ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => TryGet(key, 's', out var v) ? v : defaultValue;
-		public static bool HasKey(string key) => Data.ContainsKey(key);
-		public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
-		public static void DeleteAll() { Data.Clear(); Save(); }
 		public static void Save() => File.WriteAllLines(FilePath, Data.Select(p => p.Value.kind + "\t" + Escape(p.Key) + "\t" + Escape(p.Value.value)));
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild => true;
 		static string Str(object m) => m == null ? "Null" : m.ToString();
 		public static void Log(object message) => Console.Out.WriteLine(Str(message));
 		public static void Log(object message, Object context) => Log(message);
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 		public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + Str(message));
 		public static void LogWarning(object message, Object context) => LogWarning(message);
-		public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
 		public static void LogError(object message) => Console.Out.WriteLine("Error: " + Str(message));
 		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 		public static void LogException(Exception exception) => Console.Out.WriteLine("Exception: " + exception);
 		public static void LogException(Exception exception, Object context) => LogException(exception);
 		public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
 		public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + Str(message)); }
 	}
 
-	public struct Resolution
-	{
-		public int width { get; set; }
-		public int height { get; set; }
-		public int refreshRate { get; set; }
-		public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
-	}
-
 	public static class Screen
 	{
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
-		public static bool fullScreen { get; set; }
-		public static float dpi => 96;
-		public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-		public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-		internal static void Reset() { width = 1280; height = 720; fullScreen = false; }
+		internal static void Reset() { width = 1280; height = 720; }
 	}
 
 	public class TextAsset : Object

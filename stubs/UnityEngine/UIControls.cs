@@ -111,12 +111,6 @@ namespace UnityEngine.UI
         public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
         public float value { get { return m_Value; } set { Set(value); } }
 
-        public float normalizedValue
-        {
-            get { return m_MaxValue == m_MinValue ? 0f : (m_Value - m_MinValue) / (m_MaxValue - m_MinValue); }
-            set { Set(Mathf.Lerp(m_MinValue, m_MaxValue, value)); }
-        }
-
         void Set(float input)
         {
             float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);

@@ -1,5 +1,5 @@
 // Stand-in for the engine's UI layout and canvas types in UnityEngine: RectTransform, RectTransformUtility,
-// Canvas, RenderMode, CanvasGroup, CanvasRenderer, Font, FontStyle, TextAnchor. Nothing is drawn; a
+// Canvas, RenderMode, CanvasGroup, CanvasRenderer, Font, FontStyle. Nothing is drawn; a
 // screen-space overlay canvas is laid out in screen pixels, so a rect's world position is a screen point.
 namespace UnityEngine
 {
@@ -94,15 +94,12 @@ namespace UnityEngine
     {
         public RenderMode renderMode;
         public float scaleFactor = 1f;
-        public Camera worldCamera;
-        public int sortingOrder;
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
         public bool ignoreParentGroups;
     }
 
@@ -121,6 +118,4 @@ namespace UnityEngine
     }
 
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 }
