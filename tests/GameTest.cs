@@ -60,7 +60,7 @@ public abstract class GameTest : IDisposable
 
     protected static void RunUntilActive(string scene)
     {
-        for (int i = 0; i < 160 && Active != scene; i++) EngineHost.Run(0.25f);
+        for (int i = 0; i < 160 && (Active != scene || Time.timeScale != 1); i++) EngineHost.Run(0.25f);
         Assert.Equal(scene, Active);
     }
 

@@ -35,9 +35,16 @@ public class LanguageTests : GameTest
         WaitForScene("Act1.1");
         Assert.Equal(new[] { "Miete", "Wein", "Baguettes", "Farbe" }, Find<AgentSpawner>().playerExpenses.Select(e => e.name));
 
-        // A painting on the wall and the Mats' fame: the spray can's notice, the critic and a customer.
-        Find<InteractablePainting>().container.PutPainting(
-            Painting.Create(new Mesh(), new Texture2D(1, 1), new PaintingScore { name = "Bild", valid = true, basePrice = 10 }));
+        // A painting on the wall: a new customer judges it with the German script.
+        var painting = Painting.Create(new Mesh(), new Texture2D(1, 1), new PaintingScore { name = "Bild", valid = true, basePrice = 10 });
+        Find<InteractablePainting>().container.PutPainting(painting);
+        AICustomerPersona customer = null;
+        for (int i = 0; i < 40 && (customer = Find<AICustomerPersona>()) == null; i++) EngineHost.Run(1);
+        EngineHost.Run(0.5f);
+        Assert.Contains("/CES/de/", customer.scriptPath);
+        Assert.Contains(customer.EvaluatePainting(painting).dialogue, File.ReadAllText(customer.scriptPath));
+
+        // The Mats' fame: the spray can's notice, the critic's lines and its German review.
         Player.Instance.AddFame(AICustomerPersona.Faction.Mats, 0.5f);
         var seen = ScreensOver(40);
         Assert.Contains("text Header: Werkzeug freigeschaltet", seen);
@@ -45,7 +52,6 @@ public class LanguageTests : GameTest
         Assert.Contains("text Title: Die Kritik", seen);
         Assert.Contains("text NextLevelButton/Text: Den Mats folgen", seen);
         Assert.Matches("text Review: ('Bild' sagt viel mit sehr wenig|Wenige Striche, viel Mut)", seen);
-        Assert.Matches("text Content: (Ist das fertig|Ein Strich|Da ist ja nichts|Wo ist denn das Bild)", seen);
     }
 
     [Fact]

@@ -59,6 +59,7 @@ public class ProgressionTests : GameTest
         // Act 2 starts with the steady brush off: it unlocks at once, its notice after three seconds.
         LoadAct("Act2.1");
         Assert.True(Painter.IsLazyBrushEnabled);
+        EngineHost.Run(1);
         Assert.Contains("text Header: Tool Unlocked", Screen());
         EngineHost.Run(14);
         // Both are unlocked now: no fame in the act brings a tool notice again.
