@@ -6,7 +6,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Boots the game through the example host, in a fresh temporary data folder, with the log captured.
+// Boots the game through the example host, in a fresh temporary data folder, with the log captured
+// and the random numbers seeded, so that customers come and choose alike in every run.
 public abstract class GameTest : IDisposable
 {
     protected readonly string persistent = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
@@ -17,6 +18,7 @@ public abstract class GameTest : IDisposable
     {
         Console.SetOut(log);
         Host.Setup(persistent);
+        UnityEngine.Random.InitState(7);
         EngineHost.Boot("main");
         EngineHost.Run(3);
     }
@@ -52,6 +54,7 @@ public abstract class GameTest : IDisposable
     protected void Restart()
     {
         Host.Setup(persistent);
+        UnityEngine.Random.InitState(7);
         EngineHost.Boot("main");
         EngineHost.Run(3);
     }

@@ -389,6 +389,7 @@ namespace UnityEngine
 	{
 		static System.Random rng = new System.Random();
 		internal static void Reset() => rng = new System.Random();
+		public static void InitState(int seed) => rng = new System.Random(seed);
 		public static float value => (float)rng.NextDouble();
 		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
 		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
