@@ -135,7 +135,7 @@ public static class ActScenes
         IdleSpotSelector.areaSize = 6;
 
         // The player, with its footsteps.
-        var player = At("Passpartout", null, new Vector3(0.5f, 0, -1), 0, typeof(NavMeshAgent), typeof(NavMeshObstacle), typeof(CapsuleCollider), typeof(AgentActionSystem), typeof(MainCharacterController));
+        var player = At("Player", null, new Vector3(0.5f, 0, -1), 0, typeof(NavMeshAgent), typeof(NavMeshObstacle), typeof(CapsuleCollider), typeof(AgentActionSystem), typeof(MainCharacterController));
         player.tag = "Player";
         Agents.Body(player, 3.5f);
         player.GetComponent<NavMeshObstacle>().enabled = false;
