@@ -40,11 +40,11 @@ public static class ActScenes
             toolFactions = new[] { F.Hipster, F.Mats, F.Punk }, first = F.Mats, second = F.Punk, target = 0.3f },
         new Act { name = "Act2.1", date = "1889-09-02", slots = 6, capacity = 5, minSpawn = 15, maxSpawn = 30,
             baseKind = "Mats", firstKind = "Minimalist", secondKind = "Designer", critic = "Gustave", music = "Act2Theme",
-            expenses = Expenses(60, 20, 8, 15), lazyTool = true,
+            expenses = Expenses(60, 20, 8, 15), lazyTool = true, toolFactions = new[] { F.Mats, F.Minimalist, F.Designer },
             first = F.Minimalist, second = F.Designer, target = 0.5f },
         new Act { name = "Act2.2", date = "1889-09-02", slots = 6, capacity = 5, minSpawn = 15, maxSpawn = 30,
             baseKind = "Punk", firstKind = "Expressionist", secondKind = "Aristocrat", critic = "Celestine", music = "Act2Theme",
-            expenses = Expenses(60, 20, 8, 15), lazyTool = true,
+            expenses = Expenses(60, 20, 8, 15), lazyTool = true, toolFactions = new[] { F.Punk, F.Expressionist, F.Aristocrat },
             first = F.Expressionist, second = F.Aristocrat, target = 0.5f },
         Act3("Act3.1", "Mats", "Minimalist", "Designer", F.Minimalist, SteamIntegration.Achivement.CompleteAct3_1),
         Act3("Act3.2", "Mats", "Minimalist", "Designer", F.Designer, SteamIntegration.Achivement.CompleteAct3_2),
@@ -98,10 +98,9 @@ public static class ActScenes
             Build.Set(tracker, "winLevelName", "ActWin" + act.name.Substring(3));
             Build.Set(tracker, "fameTarget", 0.9f);
         }
-        // One unlock each, once: the spray can in act 1 at its fame threshold, the steady brush at the start
-        // of act 2 (no fame path: it is on from then on). Another unlocker in a later act would notify again.
+        // One unlock each, once, at its fame threshold: the spray can in act 1, the steady brush in act 2.
         if (act.lazyTool)
-            Tool(Build.Add<UnlockLazyTool>(gm), new F[0]);
+            Tool(Build.Add<UnlockLazyTool>(gm), act.toolFactions);
         else if (act.toolFactions != null)
             Tool(Build.Add<UnlockSprayTool>(gm), act.toolFactions);
         if (act.intro)

@@ -88,6 +88,7 @@ public class AICustomerController : MonoBehaviour {
         GetComponentInChildren<Animator>().SetFloat("Speed", GetComponent<NavMeshAgent>().speed);
         GetComponent<AgentAnimator>().enabled = false;
         agentActionSystem.enabled = false;
+        GetComponent<NavMeshAgent>().enabled = false;
         // The integer overload of Range excludes the max, so a is 1, 2 or 3 half-waves of sway
         // over the whole path.
         float a = UnityEngine.Random.Range(1, 4);
@@ -132,7 +133,6 @@ public class AICustomerController : MonoBehaviour {
 			last = node.position;
 		}
 		agentActionSystem.enabled = true;
-		// Turned back on here even though Enter never disables it.
 		GetComponent<NavMeshAgent>().enabled = true;
 		GetComponent<AgentAnimator>().enabled = true;
 		// Released only after the last node, so no other visitor enters or leaves while this one

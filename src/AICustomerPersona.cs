@@ -114,7 +114,7 @@ public class AICustomerPersona : MonoBehaviour {
             .Replace("<", "-")
             .Replace(">", "-") + ")"
         ).ToArray();
-        string partialFunc = "function(score) return "+string.Join(" + ", parts)+" / " + parts.Count() + " end";
+        string partialFunc = "function(score) return ("+string.Join(" + ", parts)+") / " + parts.Count() + " end";
         string func = "function(score) return "+criteria+" end";
         // Dialogues are wrapped in plain double quotes, so a quote inside a line breaks the Lua
         // text.

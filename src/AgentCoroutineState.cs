@@ -9,6 +9,7 @@ using System;
 public class AgentCoroutineState : AgentActionSystem.State
 {
     Coroutine routine;
+    Coroutine actionRoutine;
     bool finished;
     Func<Context, IEnumerator> action;
 
@@ -33,7 +34,7 @@ public class AgentCoroutineState : AgentActionSystem.State
     /// </summary>
     private IEnumerator CoroutineHost(Context context)
     {
-        yield return context.stateMachine.StartCoroutine(action(context));
+        yield return actionRoutine = context.stateMachine.StartCoroutine(action(context));
         finished = true;
     }
 
@@ -50,11 +51,12 @@ public class AgentCoroutineState : AgentActionSystem.State
 
     /// <summary>
     /// Setting finished before stopping keeps a later LateUpdate from reporting the state as still
-    /// running.
+    /// running. The routine is stopped too, so it no longer acts on the agent.
     /// </summary>
     public override void OnLeave(Context context)
     {
         finished = true;
         context.stateMachine.StopCoroutine(routine);
+        context.stateMachine.StopCoroutine(actionRoutine);
     }
 }

@@ -10,13 +10,13 @@ public class AgentMoveToState : AgentActionSystem.State
     }
 
     /// <summary>
-    /// Keeps running while a path is pending, the agent is farther than stopping distance plus
-    /// radius, or it still moves, and only while a path exists. Losing the path ends the state even
-    /// short of the target.
+    /// Keeps running while a path is pending, or while a path exists and the agent is farther than
+    /// stopping distance plus radius or still moves. Losing the path ends the state even short of
+    /// the target.
     /// </summary>
     public override bool LateUpdate(Context context)
     {
-        return (context.navAgent.pathPending || context.navAgent.remainingDistance > context.navAgent.stoppingDistance + context.navAgent.radius || context.navAgent.velocity.sqrMagnitude > 0) && context.navAgent.hasPath;
+        return context.navAgent.pathPending || ((context.navAgent.remainingDistance > context.navAgent.stoppingDistance + context.navAgent.radius || context.navAgent.velocity.sqrMagnitude > 0) && context.navAgent.hasPath);
     }
 
     public override void OnEnter(Context context)

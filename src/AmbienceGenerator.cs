@@ -49,10 +49,11 @@ public class AmbienceGenerator : MonoBehaviour
     {
         // Keeps every source fully 2D so the random panStereo set per clip is heard as chosen,
         // whatever the listener position.
-        loopSource.spatialBlend = 0.0f;
-        clipSource1.spatialBlend = 0.0f;
-        clipSource2.spatialBlend = 0.0f;
-        clipSource3.spatialBlend = 0.0f;
+        // A source left unassigned is skipped; the coroutines below handle it.
+        if (loopSource != null) loopSource.spatialBlend = 0.0f;
+        if (clipSource1 != null) clipSource1.spatialBlend = 0.0f;
+        if (clipSource2 != null) clipSource2.spatialBlend = 0.0f;
+        if (clipSource3 != null) clipSource3.spatialBlend = 0.0f;
         // Size widens the random volume range downward, e.g. max 0.8 and size 25 give min 0.8 - 25
         // * 0.008 = 0.6; size 100 gives min 0.
         effectMinVolume= effectMaxVolume - (size * (effectMaxVolume/ 100.0f));
@@ -60,8 +61,8 @@ public class AmbienceGenerator : MonoBehaviour
         // intensity 100 gives 0 for both, so clips follow back to back.
         minTime = 100.0f-intensity;
         maxTime = minTime * 3.0f;
-        loopSource.clip = loop;
-        loopSource.panStereo = 0.0f;
+        if (loopSource != null) loopSource.clip = loop;
+        if (loopSource != null) loopSource.panStereo = 0.0f;
         StartCoroutine(LoopFade());
         StartCoroutine(PlayClip1(clipSource1, effectMinVolume, effectMaxVolume));
         StartCoroutine(PlayClip2(clipSource2, effectMinVolume, effectMaxVolume));

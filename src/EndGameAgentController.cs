@@ -137,9 +137,10 @@ public class EndGameAgentController : MonoBehaviour
         GetComponentInChildren<Animator>().SetFloat("Speed", GetComponent<NavMeshAgent>().speed);
 
         GetComponent<AgentAnimator>().enabled = false;
-        // Disabled so the action system does not move the agent while this coroutine positions it
-        // by hand.
+        // Disabled so the action system and the navigation agent do not move the agent while this
+        // coroutine positions it by hand.
         agentActionSystem.enabled = false;
+        GetComponent<NavMeshAgent>().enabled = false;
 
         // Integer overload, so p is 1, 2 or 3 sway cycles along the whole path.
         float p = UnityEngine.Random.Range(1, 4);

@@ -50,8 +50,9 @@ public class EndGameAgentSpawner : MonoBehaviour
                 if (name == null)
                 {
                     Debug.Log("Agent mismatch in sequence");
-                    // An unmatched entry is skipped with no wait; if none match and running stays
-                    // true, this loop never yields.
+                    // An unmatched entry is skipped after a frame, so a sequence that matches nothing
+                    // never holds up the game.
+                    yield return null;
                     continue;
                 }
                 var controller = CreateEndGameController(name);

@@ -16,13 +16,15 @@ public class GraphicalTrip : MonoBehaviour {
 	void Start () {
         c = whiteScreen.color;
         c2 = whiteVignette.color;
-        c.a = 0;
-        c2.a = 0;
+        c.a = 1;
+        c2.a = 1;
         whiteScreen.color = c;
         whiteVignette.color = c2;
 
-        // Alpha was set to zero first so both overlays fade from invisible to full over 30
-        // seconds.
+        // The cross-fade alpha multiplies the colour's, so the colours are opaque and the fade
+        // starts at zero: both overlays fade from invisible to full over 30 seconds.
+        whiteScreen.canvasRenderer.SetAlpha(0);
+        whiteVignette.canvasRenderer.SetAlpha(0);
         whiteScreen.CrossFadeAlpha(1, 30, false);
         whiteVignette.CrossFadeAlpha(1, 30, false);
     }

@@ -66,7 +66,7 @@ public class SpeechBubbleInstance : NotificationInstance
 
             if (inWorldLast != inWorld)
             {
-                worldBubble.gameObject.SetActive(false);
+                worldBubble.gameObject.SetActive(inWorld);
                 inWorldLast = inWorld;
             }
 

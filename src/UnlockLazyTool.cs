@@ -34,10 +34,10 @@ public class UnlockLazyTool : MonoBehaviour
     void Start ()
     {
         MonoSingleton<Player>.Instance.OnFameUpdate.AddListener(CheckCondition);
-        // If the lazy brush is off when the level starts, it is enabled straight away and the
-        // notice is shown.
+        // If the lazy brush is off when the level starts and the fame is already there, it is
+        // enabled straight away and the notice is shown.
         if (!UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false)
-            .painter.IsLazyBrushEnabled)
+            .painter.IsLazyBrushEnabled && ConditionTrue())
         {
             unlocked = true;
             UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false)

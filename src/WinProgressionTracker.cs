@@ -100,9 +100,9 @@ public class WinProgressionTracker : ProgressionTracker
         var endTime = startTime + wackynessTime;
         var vignetteColor = new Color(1, 1, 1, 0);
         var bloom = CameraController.main.GetComponent<Bloom>();
-        startBloomIntensity = bloom.bloomIntensity;
+        startBloomIntensity = bloom != null ? bloom.bloomIntensity : 0;
         var colorCor = CameraController.main.GetComponent<ColorCorrectionCurves>();
-        var startColorCor = colorCor.saturation;
+        var startColorCor = colorCor != null ? colorCor.saturation : 0;
 
         var audioTripper = UISystem.instance.GetComponentInChildren<AudioTripController>();
         if (audioTripper != null)
@@ -117,17 +117,19 @@ public class WinProgressionTracker : ProgressionTracker
             // toward their end values.
             var dt = wackynessProgression.Evaluate((endTime - Time.time) / wackynessTime);
             vignetteColor.a = (1 - dt) * 0.2f;
-            // Saturation is only changed when bloom exists, so colorCor is assumed present
-            // alongside it.
+            // Each effect is changed only when the camera has it.
             if (bloom != null)
             {
                 bloom.bloomIntensity = Mathf.Lerp(startBloomIntensity, endBloomIntensity, 1 - dt);
+            }
+            if (colorCor != null)
+            {
                 colorCor.saturation = Mathf.Lerp(startColorCor, endSaturationIntensity, 1 - dt);
             }
             yield return null;
         }
-        // If fame is already at 1, the win sequence starts now. Otherwise the next fame update
-        // triggers it.
+        // If fame is already at 1, the win sequence starts now. Otherwise the fame update that
+        // brings it to 1 triggers it.
         if (MonoSingleton<Player>.Instance.GetFame(faction) >= 1f)
         {
             StartCoroutine(WinSequence());
@@ -140,7 +142,10 @@ public class WinProgressionTracker : ProgressionTracker
 
     private void CheckWon()
     {
-        // The listener removes itself, so the win sequence starts only once.
+        // Only full fame wins. The listener then removes itself, so the win sequence starts only
+        // once.
+        if (MonoSingleton<Player>.Instance.GetFame(faction) < 1f)
+            return;
         MonoSingleton<Player>.Instance.OnFameUpdate.RemoveListener(CheckWon);
         StartCoroutine(WinSequence());
     }

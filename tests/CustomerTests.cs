@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -100,13 +101,34 @@ public class CustomerTests : EconomyActTest
         var walkers = new[] { Customer("Customer.Mats.Henri"), Customer("Customer.Punk.Rosa") };
         EngineHost.Run(1);
         Assert.True(Find<Exit>().locked);
-        Assert.Equal(1, walkers.Count(w => Vector3.Distance(w.transform.position, spawn) > 0.5f));
+        // The one walking in moves by hand along the path, its navigation agent off.
+        var entering = Assert.Single(walkers, w => Vector3.Distance(w.transform.position, spawn) > 0.5f);
+        Assert.False(entering.GetComponent<NavMeshAgent>().enabled);
         RunUntil(() => !Find<Exit>().locked && walkers.All(w => w.transform.position.x > -5), 20);
 
         foreach (var w in walkers) w.GetComponent<AICustomerPersona>().excitement = 10;
         DayCycle.instance.dailyEvents.First(e => e.action.Method.Name == "DayEnd").action(default);
         RunUntil(() => walkers.All(w => w == null), 25);
         Assert.False(Find<Exit>().locked);
+    }
+
+    // A state covered by another (as an act change covers every agent's) stops its routine with it.
+    [Fact]
+    public void ACoveredCoroutineStateStopsItsRoutine()
+    {
+        NewGame();
+        var agent = Customer("Customer.Mats.Henri").GetComponent<AgentActionSystem>();
+        RunUntil(() => !Find<Exit>().locked, 20);
+        int frames = 0;
+        IEnumerator Count(AgentActionSystem.State.Context context) { for (;;) { frames++; yield return null; } }
+        agent.PushObjective(new AgentCoroutineState(Count));
+        EngineHost.Run(0.5f);
+        Assert.True(frames > 0);
+        agent.PushObjective(new AgentCustomState());
+        EngineHost.Run(0.1f);
+        int covered = frames;
+        EngineHost.Run(0.5f);
+        Assert.Equal(covered, frames);
     }
 
     [Fact]
@@ -131,6 +153,12 @@ public class CustomerTests : EconomyActTest
         Assert.Contains(verdict.dialogue, new[] { "Calm and quiet. I will buy it.", "This is restful. I make you an offer." });
         Player.Instance.AddFame(F.Mats, 0.5f);
         var expected = 262.5 * 1.25 * persona.famePriceCurve.Evaluate(0.5f);
+        Assert.InRange(persona.EvaluatePainting(canvas).bid, (int)expected - 1, (int)expected);
+
+        // A criterion of two comparisons adds the mean of its gaps, (0.2 + 0.6) / 2.
+        typeof(AICustomerPersona).GetMethod("AddCriteria", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(persona, new object[] { "score.brushLength < 0.1 or score.brushTime > 0.9", new[] { "Too plain." } });
+        expected = 100 * (1 + (0.55 + 0.1 + 0.4) / 3 / (3 * 0.1)) * 1.25 * persona.famePriceCurve.Evaluate(0.5f);
         Assert.InRange(persona.EvaluatePainting(canvas).bid, (int)expected - 1, (int)expected);
     }
 

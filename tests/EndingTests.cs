@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -39,6 +40,9 @@ public class EndingTests : GameTest
         var screen = Screen();
         Assert.Contains("text Epilogue: You painted less and less", screen);
         Assert.DoesNotContain("Thank you for playing.", screen);
+        // The trip's white fades in over the gallery.
+        var white = GameObject.Find("WhiteScreen").GetComponent<Image>();
+        Assert.InRange(white.color.a * white.canvasRenderer.GetAlpha(), 0.05f, 0.3f);
 
         Do("down Cancel", "up Cancel");
         Assert.Contains("text Title: Paused", Screen());
@@ -74,6 +78,9 @@ public class EndingTests : GameTest
         var exit = Find<Exit>();
         var street = Find<NavPath>().path[0].position;
         var frames = Object.FindObjectsOfType<InteractablePainting>();
+        // The first visitor walks in by hand along the path, its navigation agent off.
+        for (int f = 0; f < 60 * 20 && !exit.locked; f++) EngineHost.Step(1 / 60f);
+        Assert.Contains(Object.FindObjectsOfType<EndGameAgentController>(), v => !v.GetComponent<NavMeshAgent>().enabled);
         var last = new Dictionary<EndGameAgentController, Vector3>();
         var lookedAt = new HashSet<InteractablePainting>();
         bool freedAgain = false, emptyStayLocked = true;
@@ -100,5 +107,15 @@ public class EndingTests : GameTest
         Assert.True(freedAgain, "no painting looked at and freed again");
         Assert.True(emptyStayLocked);
         Assert.True(gateTaken >= 2);
+    }
+
+    [Fact]
+    public void ASpawnOrderNamingNoStoredAgentSpawnsNobodyAndTheGameGoesOn()
+    {
+        ReachEnding();
+        Build.Set(Find<EndGameAgentSpawner>(), "agentSpawnOrder", new[] { "Customer.Nobody" });
+        var frames = Task.Run(() => EngineHost.Run(5));
+        Assert.True(frames.Wait(System.TimeSpan.FromSeconds(30)), "the spawner never yields");
+        Assert.Empty(Object.FindObjectsOfType<EndGameAgentController>());
     }
 }

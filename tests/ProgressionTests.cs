@@ -36,7 +36,7 @@ public class ProgressionTests : GameTest
     }
 
     [Fact]
-    public void IntroductionTipThenSprayAtItsFameAndSteadyBrushAtTheNextActStartEachOnce()
+    public void IntroductionTipThenSprayAndSteadyBrushAtTheirFameEachOnce()
     {
         NewGame();
         Assert.DoesNotContain("Click the easel to start painting.", Screen());
@@ -56,16 +56,18 @@ public class ProgressionTests : GameTest
         Assert.Contains("text Header: Tool Unlocked", Screen());
         Assert.False(Painter.IsLazyBrushEnabled);
 
-        // Act 2 starts with the steady brush off: it unlocks at once, its notice after three seconds.
+        // The steady brush in act 2: a listed faction (Mats, Minimalist, Designer) at 0.2, its notice after three seconds.
         LoadAct("Act2.1");
+        Player.AddFame(F.Minimalist, 0.05f);
+        Assert.False(Painter.IsLazyBrushEnabled);
+        Player.AddFame(F.Designer, 0.3f);
         Assert.True(Painter.IsLazyBrushEnabled);
-        EngineHost.Run(1);
+        EngineHost.Run(4);
         Assert.Contains("text Header: Tool Unlocked", Screen());
         EngineHost.Run(14);
         // Both are unlocked now: no fame in the act brings a tool notice again.
         int mark = log.ToString().Length;
-        Player.AddFame(F.Minimalist, 0.05f);
-        Player.AddFame(F.Designer, 0.3f);
+        Player.AddFame(F.Mats, 0.3f);
         EngineHost.Run(4);
         Assert.Equal(0, Count("Unlock!", mark));
         Assert.DoesNotContain("Tool Unlocked", Screen());
@@ -151,10 +153,25 @@ public class ProgressionTests : GameTest
         Assert.Equal(0.2f, colour.saturation, 2);
         EngineHost.Run(5);
         Assert.Equal("Act3.1", Scene); // fame is not full yet
+        Player.AddFame(F.Minimalist, 0.01f);
+        EngineHost.Run(5);
+        Assert.Equal(0, Count("Waiting for player to finish painting"));
 
         Player.AddFame(F.Minimalist, 0.05f);
         WaitForScene("ActWin3.1");
         Assert.True(Achieved("Act_3_1_Win"));
+    }
+
+    [Fact]
+    public void ACameraWithoutColourCorrectionStillReachesTheWinScene()
+    {
+        NewGame();
+        LoadAct("Act3.1");
+        UnityEngine.Object.Destroy(CameraController.main.GetComponent<ColorCorrectionCurves>());
+        EngineHost.Run(0.1f);
+        Player.AddFame(F.Minimalist, 1f);
+        EngineHost.Run(21);
+        WaitForScene("ActWin3.1");
     }
 
     [Theory]
