@@ -91,7 +91,8 @@ public class BasicBrushTool : BrushTool
 		
 		// The volume moves at most 0.8 per second toward the target, which softens starts and
 		// stops.
-		paintingSound.volume = Mathf.MoveTowards(paintingSound.volume, currentPaintVolume, 0.8f * Time.deltaTime);
+		if (paintingSound != null)
+			paintingSound.volume = Mathf.MoveTowards(paintingSound.volume, currentPaintVolume, 0.8f * Time.deltaTime);
 
         Vector2 mousePos = canvasMousePos;
         RectTransform rT = GetComponent<RectTransform>();

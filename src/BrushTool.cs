@@ -6,6 +6,7 @@ using System.Linq;
 public abstract class BrushTool : MonoBehaviour
 {
     CanvasPainter canvasPainter;
+    System.Action<float> brushSizeListener;
     protected RenderTexture canvasTexture;
     /// <summary>
     /// Shared by all brush tools: one buffer per odd brush size, built once.
@@ -72,9 +73,8 @@ public abstract class BrushTool : MonoBehaviour
         float texMul = GetComponentInParent<Canvas>().scaleFactor;
         int size = (int)Mathf.Max(canvasPainter.brushSize.Value * 2, 1);
         canvasPainter.color.AddListener(OnColorChange);
-        // This listener is a lambda, so RemoveListener(OnBrushSizeChange) in Deactivate does not
-        // detach it; each Activate adds another one.
-        canvasPainter.brushSize.AddListener((float s) => { currentBuffer = GetBuffer((int) s); OnBrushSizeChange(s); });
+        // The listener is kept so that Deactivate detaches this very one.
+        canvasPainter.brushSize.AddListener(brushSizeListener = (float s) => { currentBuffer = GetBuffer((int) s); OnBrushSizeChange(s); });
         canvasTexture = GetComponent<RawImage>().mainTexture as RenderTexture;
 
         OnActivate(passparnim);
@@ -88,7 +88,7 @@ public abstract class BrushTool : MonoBehaviour
     public void Deactivate()
     {
         canvasPainter.color.RemoveListener(OnColorChange);
-        canvasPainter.brushSize.RemoveListener(OnBrushSizeChange);
+        canvasPainter.brushSize.RemoveListener(brushSizeListener);
 
         OnDeactivate();
     }

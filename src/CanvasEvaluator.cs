@@ -93,13 +93,17 @@ public class CanvasEvaluator {
 
 	void EvaluateAsync() {
 		histAccess.WaitOne();
-		string[] histogramPaths = Directory.GetFiles(histSavePath, "*.hist");
-		histogramPaths = histogramPaths.Concat(Directory.GetFiles(defaultHistSavePath, "*.hist")).ToArray();
-		HistogramEvaluator[] prevHistograms = histogramPaths
-			.Select(v => HistogramEvaluator.Create(v))
-			.ToArray();
-
-		histAccess.Release();
+		HistogramEvaluator[] prevHistograms;
+		// Released even when a folder or file fails to read, so later evaluations do not block.
+		try {
+			string[] histogramPaths = Directory.GetFiles(histSavePath, "*.hist");
+			histogramPaths = histogramPaths.Concat(Directory.GetFiles(defaultHistSavePath, "*.hist")).ToArray();
+			prevHistograms = histogramPaths
+				.Select(v => HistogramEvaluator.Create(v))
+				.ToArray();
+		} finally {
+			histAccess.Release();
+		}
 
 		// Originality is the smallest sameness against every other stored histogram; with none
 		// stored, Min of an empty array gives 0.

@@ -201,6 +201,9 @@ public class CanvasPainter : MonoBehaviour {
 
 	public void NewPainting(MeshRenderer worldMesh) {
 		Debug.Log("Making new painting!");
+		// The previous painting's render textures are freed; a finished painting shows its own copy.
+		if (renderTex.Value != null) Destroy(renderTex.Value);
+		if (canvasRenderTex != null) Destroy(canvasRenderTex);
 		renderTex.Value = new RenderTexture((int)GetComponent<RectTransform>().rect.width, (int)GetComponent<RectTransform>().rect.height, 24);
 		renderTex.Value.wrapMode = TextureWrapMode.Clamp;
 		rawImage.texture = renderTex.Value;
@@ -216,6 +219,9 @@ public class CanvasPainter : MonoBehaviour {
 
 	public void NewPainting(MeshRenderer worldMesh, Texture fromSource, StrokeRecorder strokeRecord) {
 		Debug.Log("Making new painting!");
+		// The previous painting's render textures are freed; a finished painting shows its own copy.
+		if (renderTex.Value != null) Destroy(renderTex.Value);
+		if (canvasRenderTex != null) Destroy(canvasRenderTex);
 		renderTex.Value = new RenderTexture((int)GetComponent<RectTransform>().rect.width, (int)GetComponent<RectTransform>().rect.height, 24);
 		renderTex.Value.wrapMode = TextureWrapMode.Clamp;
 		rawImage.texture = renderTex.Value;

@@ -6,16 +6,17 @@ using UnityEngine.Events;
 public class IndependentInformationInstance : InformationInstance {
     // Use this for initialization
     void Start () {
-        StartCoroutine(PlaySequence(null));
+        StartCoroutine(Sequence());
     }
 
     public UnityAction onComplete { get; set; }
 
     /// <summary>
-    /// Runs onComplete after playback. onComplete must be set, or this throws.
+    /// Runs onComplete, when set, after playback.
     /// </summary>
     private IEnumerator Sequence() {
         yield return StartCoroutine(PlaySequence(null));
-        onComplete();
+        if (onComplete != null)
+            onComplete();
     }
 }

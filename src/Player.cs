@@ -196,7 +196,7 @@ public class Player : MonoSingleton<Player>
 
 
         var easel = FindObjectOfType<InteractableEasel>();
-        if (easel.painting != null)
+        if (easel != null && easel.painting != null)
         {
             var panel = UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false);
             var painter = panel.GetComponentInChildren<CanvasPainter>(true);

@@ -38,27 +38,27 @@ public class SliderExtra : MonoBehaviour
                     {
                         case Slider.Direction.BottomToTop:
                             {
-                                // The local position is divided by the rect size to give the
-                                // fraction passed to Lerp; with a centred pivot it ranges from
-                                // -0.5 to 0.5, and Lerp clamps the negative half to the minimum.
-                                slider.value = Mathf.Lerp(slider.minValue, slider.maxValue, localMousePos.y / rect.rect.height);
+                                // The local position is measured from the rect's lower edge and
+                                // divided by its size to give the fraction passed to Lerp, 0 to 1
+                                // whatever the pivot.
+                                slider.value = Mathf.Lerp(slider.minValue, slider.maxValue, (localMousePos.y - rect.rect.yMin) / rect.rect.height);
                                 break;
                             }
                         case Slider.Direction.TopToBottom:
                             {
                                 // The top-to-bottom and right-to-left cases flip the fraction so
                                 // the top or right edge maps to the minimum.
-                                slider.value = Mathf.Lerp(slider.minValue, slider.maxValue, (1 - localMousePos.y / rect.rect.height));
+                                slider.value = Mathf.Lerp(slider.minValue, slider.maxValue, (1 - (localMousePos.y - rect.rect.yMin) / rect.rect.height));
                                 break;
                             }
                         case Slider.Direction.LeftToRight:
                             {
-                                slider.value = Mathf.Lerp(slider.minValue, slider.maxValue, (localMousePos.x / rect.rect.width));
+                                slider.value = Mathf.Lerp(slider.minValue, slider.maxValue, ((localMousePos.x - rect.rect.xMin) / rect.rect.width));
                                 break;
                             }
                         case Slider.Direction.RightToLeft:
                             {
-                                slider.value = Mathf.Lerp(slider.minValue, slider.maxValue, (1 - localMousePos.x / rect.rect.width));
+                                slider.value = Mathf.Lerp(slider.minValue, slider.maxValue, (1 - (localMousePos.x - rect.rect.xMin) / rect.rect.width));
                                 break;
                             }
                     }

@@ -132,7 +132,10 @@ public class SprayBrushTool : BrushTool {
 	protected override void OnActivate(Animator passparnim) {
 		this.passparnim = passparnim;
 		// One random RGB value per canvas pixel serves as the spray noise for both the spray and
-		// cursor shaders, and is regenerated on every activation.
+		// cursor shaders, and is regenerated on every activation; the previous one is destroyed.
+		if (brushTexture != null) {
+			Destroy(brushTexture);
+		}
 		brushTexture = new Texture2D(canvasTexture.width, canvasTexture.height);
 		brushTexture.SetPixels(brushTexture.GetPixels().Select(v => new Color(Random.Range(0f, 1f), Random.Range(0f, 1f), Random.Range(0f, 1f))).ToArray());
 		brushTexture.Apply();
@@ -192,7 +195,7 @@ public class SprayBrushTool : BrushTool {
 		cursorTexture.ReadPixels(new Rect(Vector2.zero, size), 0, 0);
 		cursorTexture.Apply(false);
 
-		RenderTexture.active = next;
+		RenderTexture.active = previous;
 
 		return cursorTexture;
 	}

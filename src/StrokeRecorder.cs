@@ -76,6 +76,10 @@ public class StrokeRecorder
         this.strokes = strokeRecord.strokes.Select(v => { 
             return new Stroke(v.time, v.startTime, v.distance);
         }).ToList();
+        // The stroke in progress is the last one recorded: it is kept as that one, so it goes on
+        // counting in the results.
+        if (this.stroke != null)
+            this.stroke = this.strokes[this.strokes.Count - 1];
     }
 
     public StrokeResults CalculateResults()
@@ -93,9 +97,9 @@ public class StrokeRecorder
             }
             results.velocity = totalDistance / totalTime;
             strokes.Sort((x,y) => { return x.distance.CompareTo(y.distance); });
-             results.medianLength = (strokes[strokes.Count / 2].distance + strokes[Mathf.CeilToInt(strokes.Count / 2)].distance) / 2;
+             results.medianLength = (strokes[(strokes.Count - 1) / 2].distance + strokes[Mathf.CeilToInt((strokes.Count - 1) / 2f)].distance) / 2;
             strokes.Sort((x, y) => { return x.time.CompareTo(y.time); });
-            results.medianTime = (strokes[strokes.Count / 2].time + strokes[Mathf.CeilToInt(strokes.Count / 2)].time) / 2;
+            results.medianTime = (strokes[(strokes.Count - 1) / 2].time + strokes[Mathf.CeilToInt((strokes.Count - 1) / 2f)].time) / 2;
         }
         else
         {

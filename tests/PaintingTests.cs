@@ -154,23 +154,31 @@ public class PaintingTests : ActTest
         Assert.Equal(0, Stroke((315, 300), (315, 400), (315, 500)));
         Assert.Equal(0, Stroke((200, 300), (250, 400), (300, 500)));
         Assert.Equal(1, Stroke((400, 300), (450, 320), (315, 340), (315, 400)));
+        // A brush without its painting sound still paints.
+        Find<BasicBrushTool>().paintingSound = null;
+        Assert.Equal(2, Stroke((400, 300), (450, 320), (500, 340)));
 
         Painter.EnableSprayTool();
         Do("toggle SprayBrushToggle");
         EngineHost.Run(0.1f);
         Assert.True(Achieved(A.SprayCanUsed));
-        Assert.Equal(1, Stroke((200, 300), (400, 300), (450, 350)));
-        Assert.Equal(2, Stroke((400, 300), (450, 320), (500, 340)));
+        Assert.Equal(2, Stroke((200, 300), (400, 300), (450, 350)));
+        Assert.Equal(3, Stroke((400, 300), (450, 320), (500, 340)));
     }
 
     [Fact]
     public void TheSteadyBrushLagsBehindTheMouse()
     {
         Click(390, 310, 4);
+        Painter.EnableSprayTool();
         Painter.EnableLazyBrushTool();
-        Do("toggle LazyBrushToggle");
+        Do("toggle SprayBrushToggle", "toggle LazyBrushToggle");
         EngineHost.Run(0.1f);
         Assert.True(Achieved(A.SteadyPenUsed));
+        // The spray can, put down, no longer follows the brush size.
+        int mark = log.ToString().Length;
+        Do("slider BrushSize 20");
+        Assert.DoesNotContain("Ratio", log.ToString().Substring(mark));
         var lag = (RectTransform)Painter.transform.Find("LazyBrushTool_DrawImage");
         Do("mouse 400 300", "down Fire1", "mouse 600 400");
         Assert.InRange(lag.anchoredPosition.x, 81f, 200f);

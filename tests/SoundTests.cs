@@ -152,12 +152,12 @@ public class SoundTests : GameTest
         Do("up LeftControl");
         Assert.False(anim.GetBool("Playing") || trailer.GetComponentInChildren<Camera>().enabled);
 
-        // At the easel: a click on the size slider jumps it there (the upper quarter of its rect gives a quarter of its range),
+        // At the easel: a click on the size slider jumps it there (three quarters up its rect gives three quarters of its range),
         // a colour sounds, and the unlocked spray can is marked until it is chosen.
         Do("mouse 390 310", "down Fire1", "up Fire1");
         EngineHost.Run(5);
         Do("mouse 1000 475", "down Fire1", "up Fire1", "click ColorRed");
-        Assert.Contains("slider BrushSize 12 (3..40)", Screen());
+        Assert.Contains("slider BrushSize 31 (3..40)", Screen());
         var colour = Find<ChangeColorSound>();
         Assert.True(colour.CCAudioSource.isPlaying);
         Assert.Contains(colour.CCAudioSource.clip, colour.CCSounds);
