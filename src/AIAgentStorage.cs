@@ -19,7 +19,7 @@ public class AIAgentStorage : MonoBehaviour {
     public GameObject InstantiateAgent(string name) {
         // Throws KeyNotFoundException for an unknown name, and before Start the dictionary is
         // empty.
-        var agent = (AgentActionSystem) Instantiate(prefabs[name]);
+        var agent = Instantiate(prefabs[name]);
         // Setting the name drops the "(Clone)" suffix so agents keep their template name.
         agent.name = name;
         return agent.gameObject;

@@ -132,7 +132,7 @@ public class BasicBrushTool : BrushTool
             // Points outside the canvas are moved along the stroke direction, so a fast drag that
             // leaves the canvas still draws up to the edge.
             Vector2 projection = Vector3.Project(new Vector2(canvasRect.width, canvasRect.height) - previous, current - previous);
-            current = (Vector2)previous + projection;
+            current = previous + projection;
         }
 
         if (!canvasRect.Contains(lastP))

@@ -83,7 +83,7 @@ public class BidInstance : NotificationInstance
 
     public static BidInstance Create(BidInstance prefab, string header, string content, Sprite portrait, Texture painting, float duration, int bid, OnFinish onFinish)
     {
-        var instance = Instantiate(prefab) as BidInstance;
+        var instance = Instantiate(prefab);
         instance.Setup(header, content, portrait, painting, duration, bid, onFinish);
         return instance;
     }

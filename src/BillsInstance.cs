@@ -66,7 +66,7 @@ public class BillsInstance : NotificationInstance
     /// </summary>
     public static BillsInstance Create(BillsInstance notificationPrefab, string header, string balance, string moneyLeft, float duration, NotificationType typeImage, Sprite contextImage, bool cancelable)
     {
-        var instance = Instantiate(notificationPrefab) as BillsInstance;
+        var instance = Instantiate(notificationPrefab);
         instance.Setup(header, balance, moneyLeft, typeImage, contextImage, duration, cancelable);
         return instance;
     }

@@ -117,7 +117,7 @@ public class CanvasEvaluator {
 		ColorEvaluator.EvaluationResult colors = colorComplexity.EvaluteColors(colorsUsed);
 
 		// 100 or more colour islands score a full 1; e.g. 25 islands give 0.25.
-		evalScore.colorComplexity = Mathf.Clamp01((float)colors.colorIslands / (float)MaxColorIslands);
+		evalScore.colorComplexity = Mathf.Clamp01((float)colors.colorIslands / MaxColorIslands);
 		// Share of each colour in the total; if the total is zero, each share is NaN.
 		evalScore.colorDominance = colors.colorQuantity.Select(v => (float)v / colors.colorQuantity.Sum()).ToArray();
 

@@ -19,7 +19,7 @@ public class EndGamePaintingFiller : MonoBehaviour
 	    var achivementOrder = MonoSingleton<Player>.Instance.GetHistoricalPaintings().OrderBy(v => Random.Range(0f, 1f));
 
 	    var achivementEnum = achivementOrder.GetEnumerator();
-	    var paintEnum = ((IEnumerable)paintings).GetEnumerator();
+	    var paintEnum = paintings.GetEnumerator();
 
 	    // Stops at whichever runs out first, paintings to show or frames to hold them.
 	    while (achivementEnum.MoveNext() && paintEnum.MoveNext())

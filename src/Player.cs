@@ -189,7 +189,7 @@ public class Player : MonoSingleton<Player>
         playerSaveData.sceneName = SceneManager.GetActiveScene().name;
 
         playerSaveData.money = economy.money;
-        playerSaveData.fame = playerData.fame.OrderBy(o => (int) o.Key).Select(s => s.Value.Value).ToArray();
+        playerSaveData.fame = playerData.fame.OrderBy(o => o.Key).Select(s => s.Value.Value).ToArray();
         playerSaveData.CanContinue = true;
         playerSaveData.sprayToolUnlocked = UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false).painter.IsSprayBrushEnabled;
         playerSaveData.lazyToolUnlocked = UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false).painter.IsLazyBrushEnabled;

@@ -29,7 +29,7 @@ public class PlayerEconomy : MonoBehaviour {
 	public PlayerBalance PlayerBudget{ get { return playerBudget; } }
 	public PlayerBalance LastWeekBudget { get; private set;}
 	public int paintingsSold { get; private set; }
-	public float averagePaintingPrice { get { return (float)totalPaintingSoldValue/ (float)paintingsSold; } }
+	public float averagePaintingPrice { get { return (float)totalPaintingSoldValue/ paintingsSold; } }
 	private int totalPaintingSoldValue;
 	public int StartMoney { get { return startMoney; } }
 

@@ -70,7 +70,7 @@ public class SpeechBubbleInstance : NotificationInstance
                 inWorldLast = inWorld;
             }
 
-            (worldBubble as RectTransform).localScale = new Vector3(delta, delta, 1.0f);
+            worldBubble.localScale = new Vector3(delta, delta, 1.0f);
 
             popupBubble.localScale = new Vector3(delta, delta, 1.0f);
             // The step grows with distance: 100 units away the rate is 100 × 0.03 + 5 = 8 per
