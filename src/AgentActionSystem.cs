@@ -154,8 +154,6 @@ public class AgentActionSystem : MonoBehaviour
         {
             shouldPopState |= !objectives.Peek().Update(stateContext);
         }
-
-        Animator anim = GetComponentInChildren<Animator>();
     }
 
     void FixedUpdate()

@@ -152,8 +152,7 @@ public class AgentSpawner : MonoBehaviour
         // is case-sensitive and with no match the index throws.
         GameObject instance = storage.InstantiateAgent(storage.ListMatchingAgents(x => x.StartsWith("Special." + agentName))[0]);
         instance.transform.position = agentSpawnLocation.position;
-        TAgentType result = instance.GetComponent<TAgentType>();
-        return result;
+        return instance.GetComponent<TAgentType>();
     }
 
     public void StopCustomerSpawning()

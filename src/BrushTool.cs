@@ -71,7 +71,6 @@ public abstract class BrushTool : MonoBehaviour
     {
 
         float texMul = GetComponentInParent<Canvas>().scaleFactor;
-        int size = (int)Mathf.Max(canvasPainter.brushSize.Value * 2, 1);
         canvasPainter.color.AddListener(OnColorChange);
         // The listener is kept so that Deactivate detaches this very one.
         canvasPainter.brushSize.AddListener(brushSizeListener = (float s) => { currentBuffer = GetBuffer((int) s); OnBrushSizeChange(s); });

@@ -38,7 +38,7 @@ public class CustomerSoundPlayer : MonoBehaviour {
     void Start () {
 		// Adds a CapsuleCollider every Start, alongside any collider already present. Floor
 		// triggers need a collider to detect the customer.
-		CapsuleCollider cc = gameObject.AddComponent<CapsuleCollider>();     
+		gameObject.AddComponent<CapsuleCollider>();     
 	}
 
     public void PlayPositiveSound()

@@ -171,7 +171,6 @@ public class EndGameAgentController : MonoBehaviour
             var tScale = b/dist;
             var start = Time.time;
             var elapsed = 0.0f;
-            Vector3 currPos = transform.position;
             // elapsed runs 0 to 1 over the segment; e.g. speed 2 and 6 units take 3 seconds.
             while ((elapsed = (Time.time - start) * tScale) < 1.0f)
             {
@@ -239,7 +238,6 @@ public class EndGameAgentController : MonoBehaviour
             var tScale = b / dist;
             var start = Time.time;
             var elapsed = 0.0f;
-            Vector3 currPos = transform.position;
             while ((elapsed = (Time.time - start) * tScale) < 1.0f)
             {
                 float totElapsed = ((Time.time - epoch)*b)/totDist;

@@ -30,7 +30,6 @@ public class PaintingInspectorUI : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        RectTransform rect = GetComponent<RectTransform>();
     }
     /// <summary>
     /// The painting's source object is destroyed along with the painting itself, and the session

@@ -270,7 +270,6 @@ public class ProgressionAgentController : MonoBehaviour
             float start = Time.time;
             float elapsed = 0f;
 
-            Vector3 curPos = transform.position;
             while ((elapsed = ((Time.time - start) * timeScale)) < 1f)
             {
                 // Progress along the whole route in path lengths, driving the sideways weave so it
@@ -346,7 +345,6 @@ public class ProgressionAgentController : MonoBehaviour
             float start = Time.time;
             float elapsed = 0f;
 
-            Vector3 curPos = transform.position;
             while ((elapsed = ((Time.time - start) * timeScale)) < 1f)
             {
                 float totElapsed = ((Time.time - epoch) * speed) / (totDist);

@@ -46,8 +46,6 @@ public class SpeechBubbleManager : MonoBehaviour
     {
         // Stacks the entries downward from the top, each entry's height plus the spacing below the
         // last.
-        var spacing = feedBubbleSpacing;
-        var i = 0;
         float totalY = 0;
         foreach (NotificationInstance a in instances)
         {
@@ -64,7 +62,6 @@ public class SpeechBubbleManager : MonoBehaviour
                 a.feedDisplayTargetY = -totalY;
                 totalY += a.height + feedBubbleSpacing;
             }
-            i += 1;
         }
     }
     // Creates a timed speech bubble

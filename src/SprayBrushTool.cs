@@ -189,7 +189,6 @@ public class SprayBrushTool : BrushTool {
 		RenderTexture previous = RenderTexture.active;
 		// Small cursors, 20 pixels or less, use shader pass 1; larger ones use pass 3.
 		Graphics.Blit(cursorSample, cursorBlitTexture, cursorShader, cursorBlitTexture.width <= 20 ? 1 : 3);
-		RenderTexture next = RenderTexture.active;
 		RenderTexture.active = cursorBlitTexture;
 
 		cursorTexture.ReadPixels(new Rect(Vector2.zero, size), 0, 0);

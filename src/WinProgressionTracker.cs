@@ -160,7 +160,6 @@ public class WinProgressionTracker : ProgressionTracker
         // can finish.
         yield return new WaitWhile(() => easel.painting != null && easel.IsInteractable());
         var customers = FindObjectsOfType<AICustomerController>();
-        var interactables = FindObjectsOfType<AgentInteractable>();
         foreach(var interactable in FindObjectsOfType<AgentInteractable>())
             interactable.isLocked = true;
 
