@@ -16,18 +16,18 @@ public class EndGamePaintingFiller : MonoBehaviour
 	{
 	    var paintings = FindObjectsOfType<InteractablePainting>();
 
-	    var achivementOrder = MonoSingleton<Player>.Instance.GetHistoricalPaintings().OrderBy(v => Random.Range(0f, 1f));
+	    var shuffledPaintings = MonoSingleton<Player>.Instance.GetHistoricalPaintings().OrderBy(v => Random.Range(0f, 1f));
 
-	    var achivementEnum = achivementOrder.GetEnumerator();
+	    var historyEnum = shuffledPaintings.GetEnumerator();
 	    var paintEnum = paintings.GetEnumerator();
 
 	    // Stops at whichever runs out first, paintings to show or frames to hold them.
-	    while (achivementEnum.MoveNext() && paintEnum.MoveNext())
+	    while (historyEnum.MoveNext() && paintEnum.MoveNext())
 	    {
 	        var painting = paintEnum.Current as InteractablePainting;
-	        var tex = achivementEnum.Current;
-            Debug.Log("Adding " + tex.score.name);
-	        painting.container.PutPainting(Painting.Create(paintingMesh, tex.GetTexture(), tex.score));
+	        var historical = historyEnum.Current;
+            Debug.Log("Adding " + historical.score.name);
+	        painting.container.PutPainting(Painting.Create(paintingMesh, historical.GetTexture(), historical.score));
 	    }
 
 	    // Empty frames are locked so visitors never walk to them.

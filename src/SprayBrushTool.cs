@@ -204,10 +204,10 @@ public class SprayBrushTool : BrushTool {
 	/// meanwhile.
 	/// </summary>
 	IEnumerator StartSpraySound() {
-		float startTime = sprayStartSource.clip.length;
+		float startClipLength = sprayStartSource.clip.length;
 		spraySoundRunning = true;
 		sprayStartSource.Play();
-		yield return new WaitForSeconds(startTime);
+		yield return new WaitForSeconds(startClipLength);
 		if(spraySoundRunning == true) {
 			sprayLoopSource.Play();
 		}

@@ -249,15 +249,15 @@ public class SteamIntegration : MonoBehaviour
         // This is the row stride in bytes, not in pixels. For example, a 4x2 texture gives a
         // stride of 12, and source row 0 (bytes 0-11) is written to destination row 1 (bytes
         // 12-23).
-        int width = texture.width * 3;
+        int rowStride = texture.width * 3;
 
         for (int i = 0; i < texture.height; i++)
         {
-            for (int j = 0; j + 2 < width; j += 3)
+            for (int j = 0; j + 2 < rowStride; j += 3)
             {
-                correctedBytes[(texture.height - 1 - i) * width + j] = bytes[i * width + j];
-                correctedBytes[(texture.height - 1 - i) * width + j + 1] = bytes[i * width + j + 1];
-                correctedBytes[(texture.height - 1 - i) * width + j + 2] = bytes[i * width + j + 2];
+                correctedBytes[(texture.height - 1 - i) * rowStride + j] = bytes[i * rowStride + j];
+                correctedBytes[(texture.height - 1 - i) * rowStride + j + 1] = bytes[i * rowStride + j + 1];
+                correctedBytes[(texture.height - 1 - i) * rowStride + j + 2] = bytes[i * rowStride + j + 2];
             }
         }
         SteamScreenshots.WriteScreenshot(correctedBytes, (uint)correctedBytes.Length, texture.width, texture.height);

@@ -57,10 +57,10 @@ public class TranslationStore : MonoSingleton<TranslationStore>
 		Debug.Log(ta.text);
 		XmlSerializer serializer = new XmlSerializer(typeof(XmlTranslation));
 
-		using (StringWriter textWriter2 = new StringWriter())
+		using (StringWriter textWriter = new StringWriter())
 		{
-			serializer.Serialize(textWriter2, new XmlTranslation() { fields = new[] { new XmlTranslationItem(){id="foo",value="bar"},new XmlTranslationItem(){id="foo2",value="bar2"}}});
-			Debug.Log("::: " + textWriter2);
+			serializer.Serialize(textWriter, new XmlTranslation() { fields = new[] { new XmlTranslationItem(){id="foo",value="bar"},new XmlTranslationItem(){id="foo2",value="bar2"}}});
+			Debug.Log("::: " + textWriter);
 		}
 
 		using (StringReader textReader = new StringReader(ta.text))

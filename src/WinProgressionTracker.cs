@@ -102,7 +102,7 @@ public class WinProgressionTracker : ProgressionTracker
         var bloom = CameraController.main.GetComponent<Bloom>();
         startBloomIntensity = bloom != null ? bloom.bloomIntensity : 0;
         var colorCor = CameraController.main.GetComponent<ColorCorrectionCurves>();
-        var startColorCor = colorCor != null ? colorCor.saturation : 0;
+        var startSaturation = colorCor != null ? colorCor.saturation : 0;
 
         var audioTripper = UISystem.instance.GetComponentInChildren<AudioTripController>();
         if (audioTripper != null)
@@ -115,16 +115,16 @@ public class WinProgressionTracker : ProgressionTracker
             // The value runs from 1 down to 0. With wackynessTime 20, at 5 s in the input is 15/20
             // = 0.75. The default linear curve gives 0.75, so the effects sit 25% of the way
             // toward their end values.
-            var dt = wackynessProgression.Evaluate((endTime - Time.time) / wackynessTime);
-            vignetteColor.a = (1 - dt) * 0.2f;
+            var remaining = wackynessProgression.Evaluate((endTime - Time.time) / wackynessTime);
+            vignetteColor.a = (1 - remaining) * 0.2f;
             // Each effect is changed only when the camera has it.
             if (bloom != null)
             {
-                bloom.bloomIntensity = Mathf.Lerp(startBloomIntensity, endBloomIntensity, 1 - dt);
+                bloom.bloomIntensity = Mathf.Lerp(startBloomIntensity, endBloomIntensity, 1 - remaining);
             }
             if (colorCor != null)
             {
-                colorCor.saturation = Mathf.Lerp(startColorCor, endSaturationIntensity, 1 - dt);
+                colorCor.saturation = Mathf.Lerp(startSaturation, endSaturationIntensity, 1 - remaining);
             }
             yield return null;
         }
@@ -188,14 +188,14 @@ public class WinProgressionTracker : ProgressionTracker
         // Loading starts first. The bloom then eases back to its pre-euphoria value over 2 s,
         // while the curtains close.
         SceneTransitioner.LoadScene(winLevelName);
-        var cam = CameraController.main.GetComponent<Bloom>();
-        if (cam != null)
+        var bloom = CameraController.main.GetComponent<Bloom>();
+        if (bloom != null)
         {
-            var startBloom = cam.bloomIntensity;
+            var startBloom = bloom.bloomIntensity;
             var startTime = Time.time;
             while (Time.time < startTime+2)
             {
-                cam.bloomIntensity = Mathf.Lerp(startBloom, startBloomIntensity, ((Time.time-startTime)/2));
+                bloom.bloomIntensity = Mathf.Lerp(startBloom, startBloomIntensity, ((Time.time-startTime)/2));
                 yield return null;
             }
         }
