@@ -92,21 +92,21 @@ public class EconomyOverviewUI : MonoBehaviour {
         // The inner join keeps only categories present in both weeks, giving each one its
         // last-week sum and current sum. For example, Food with last week 30 and this week 50
         // becomes (Food, 30, 50).
-        ds<string, int, int>[] sortedBalance = Player.Instance.economy.PlayerBudget.budgetItems.Join(Player.Instance.economy.LastWeekBudget.budgetItems, cat=>cat.Key, pCat=>pCat.Key, (cat,pCat)=>new ds<string, int, int>(cat.Key,pCat.Value.Sum(v=>v.amount),cat.Value.Sum(v => v.amount))).ToArray();
+        BalanceRow<string, int, int>[] sortedBalance = Player.Instance.economy.PlayerBudget.budgetItems.Join(Player.Instance.economy.LastWeekBudget.budgetItems, cat=>cat.Key, pCat=>pCat.Key, (cat,pCat)=>new BalanceRow<string, int, int>(cat.Key,pCat.Value.Sum(v=>v.amount),cat.Value.Sum(v => v.amount))).ToArray();
         // Adds categories that exist only this week, with last week set to 0.
-        IEnumerable<ds<string, int, int>> insertedA = Player.Instance.economy.PlayerBudget.budgetItems.Where(c => sortedBalance.Any(f => f.key.Equals(c.Key)) == false).Select(c => new ds<string, int, int>(c.Key, 0, c.Value.Sum(v => v.amount)));
+        IEnumerable<BalanceRow<string, int, int>> insertedA = Player.Instance.economy.PlayerBudget.budgetItems.Where(c => sortedBalance.Any(f => f.key.Equals(c.Key)) == false).Select(c => new BalanceRow<string, int, int>(c.Key, 0, c.Value.Sum(v => v.amount)));
         // Adds categories that exist only last week, with this week set to 0. After this, every
         // key from either week appears exactly once, provided each budget has unique keys.
-        IEnumerable<ds<string, int, int>> insertedB = Player.Instance.economy.LastWeekBudget.budgetItems.Where(p => sortedBalance.Any(f => f.key.Equals(p.Key)) == false).Select(p => new ds<string, int, int>(p.Key, p.Value.Sum(v => v.amount), 0));
+        IEnumerable<BalanceRow<string, int, int>> insertedB = Player.Instance.economy.LastWeekBudget.budgetItems.Where(p => sortedBalance.Any(f => f.key.Equals(p.Key)) == false).Select(p => new BalanceRow<string, int, int>(p.Key, p.Value.Sum(v => v.amount), 0));
         sortedBalance = sortedBalance.Concat(insertedA).Concat(insertedB).ToArray();
-        int i0 = 0;
-        int i1 = 0;
-        foreach (ds<string, int, int> d in sortedBalance) {
+        int lastWeekTotal = 0;
+        int currentWeekTotal = 0;
+        foreach (BalanceRow<string, int, int> d in sortedBalance) {
             // A negative current sum is shown and totalled as 0, but last-week values are kept as
             // they are.
             int sum = (d.sum < 0) ? 0 : d.sum;
-            i0 += d.lastSum;
-            i1 += sum;
+            lastWeekTotal += d.lastSum;
+            currentWeekTotal += sum;
             // Every row adds one Text to each of the three parents in the same order, so the
             // columns line up by index.
             GameObject item1 = new GameObject(d.key, typeof(RectTransform));
@@ -136,11 +136,11 @@ public class EconomyOverviewUI : MonoBehaviour {
             col3.fontStyle = FontStyle.Bold;
 
         }
-        lastWeekSumField.text = StringifyInt(i0);
-        currentWeekSumField.text = StringifyInt(i1);
+        lastWeekSumField.text = StringifyInt(lastWeekTotal);
+        currentWeekSumField.text = StringifyInt(currentWeekTotal);
         // Cash shown is the current money plus this week's clamped total. For example, money 200
         // and a week total of 50 displays 250.
-        cashField.text = StringifyInt(Player.Instance.economy.money + i1);
+        cashField.text = StringifyInt(Player.Instance.economy.money + currentWeekTotal);
     }
 
     /// <summary>

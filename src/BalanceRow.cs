@@ -1,13 +1,13 @@
 /// <summary>
 /// One row of the economy overview: a category key with last week's and this week's sums.
 /// </summary>
-public class ds<K, A, B>
+public class BalanceRow<K, A, B>
 {
     public K key;
     public A lastSum;
     public B sum;
 
-    public ds(K key, A lastSum, B sum)
+    public BalanceRow(K key, A lastSum, B sum)
     {
         this.key = key;
         this.lastSum = lastSum;
