@@ -11,18 +11,18 @@ public class EndScreenTextSequencePart : ITranslateable
     public float delay = 0.5f;
     public float duration = 4f;
 
-    public void Translate(string xml)
+    public void Translate(string keyPrefix)
     {
-        text = MonoSingleton<TranslationStore>.Instance[xml + ".text"];
+        text = MonoSingleton<TranslationStore>.Instance[keyPrefix + ".text"];
     }
 
-    public void Write(string xml, XmlWriter writer)
+    public void Write(string keyPrefix, XmlWriter writer)
     {
         writer.WriteWhitespace(System.Environment.NewLine + "\t");
         writer.WriteComment("epilogue text '" + text + "'");
         writer.WriteWhitespace(System.Environment.NewLine + "\t");
         writer.WriteStartElement("field");
-        writer.WriteAttributeString("id", xml + ".text");
+        writer.WriteAttributeString("id", keyPrefix + ".text");
         writer.WriteString(text.Replace('<', '[').Replace('>', ']'));
         writer.WriteEndElement();
     }

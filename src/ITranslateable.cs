@@ -6,6 +6,6 @@ using System.Xml;
 /// </summary>
 public interface ITranslateable
 {
-    void Translate(string xml);
-    void Write(string xml, XmlWriter writer);
+    void Translate(string keyPrefix);
+    void Write(string keyPrefix, XmlWriter writer);
 }

@@ -18,13 +18,13 @@ public class ProgressionAgentDialogue : ITranslateable
 
     public AudioClip iSeeSound;
 
-    public void Translate(string xml)
+    public void Translate(string keyPrefix)
     {
         Debug.LogWarning("TRANSLTATED title subtitle");
-        line = TranslationStore.Instance[xml + ".line"];
+        line = TranslationStore.Instance[keyPrefix + ".line"];
     }
 
-    public void Write(string xml, XmlWriter writer)
+    public void Write(string keyPrefix, XmlWriter writer)
     {
         // Each entry is preceded by a comment holding the current text so translators see the
         // source line.
@@ -32,7 +32,7 @@ public class ProgressionAgentDialogue : ITranslateable
         writer.WriteComment("agent line '" + line + "'");
         writer.WriteWhitespace(Environment.NewLine + "\t");
         writer.WriteStartElement("field");
-        writer.WriteAttributeString("id", xml +  ".line");
+        writer.WriteAttributeString("id", keyPrefix +  ".line");
         // Angle brackets are written as square brackets.
         writer.WriteString(line.Replace('<', '[').Replace('>', ']'));
         writer.WriteEndElement();
@@ -259,11 +259,11 @@ public class ProgressionAgentController : MonoBehaviour
 
         float epoch = Time.time;
 
-        var last2 = transform.position;
+        var segmentStart = transform.position;
         foreach (var dest in nodes)
         {
 
-            float dist = Vector3.Distance(last2, dest.position);
+            float dist = Vector3.Distance(segmentStart, dest.position);
             // Turns time into a fraction of this segment; for example speed 2 and length 4 reach 1
             // after 2 seconds.
             float timeScale = speed / dist;
@@ -275,8 +275,8 @@ public class ProgressionAgentController : MonoBehaviour
                 // Progress along the whole route in path lengths, driving the sideways weave so it
                 // runs on smoothly across segments.
                 float totElapsed = ((Time.time - epoch) * speed) / (totDist);
-                Vector3 pos = Vector3.Lerp(last2, dest.position, elapsed);
-                Vector3 dir = (dest.position - last2);
+                Vector3 pos = Vector3.Lerp(segmentStart, dest.position, elapsed);
+                Vector3 dir = (dest.position - segmentStart);
                 // Sideways offset at right angles to the segment, made by nested sines and capped
                 // at 0.13 units.
                 Vector3 target = pos
@@ -287,12 +287,12 @@ public class ProgressionAgentController : MonoBehaviour
                     * 0.13f;
                 // Faces along the segment's flat direction, so height changes do not tilt the
                 // model.
-                transform.rotation = Quaternion.LookRotation((dest.position - last2 - Vector3.Project(dest.position - last2, Vector3.up)).normalized, Vector3.up);
+                transform.rotation = Quaternion.LookRotation((dest.position - segmentStart - Vector3.Project(dest.position - segmentStart, Vector3.up)).normalized, Vector3.up);
                 transform.position = target;
                 yield return null;
             }
 
-            last2 = dest.position;
+            segmentStart = dest.position;
         }
 
         this.agentActionSystem.enabled = true;
@@ -336,11 +336,11 @@ public class ProgressionAgentController : MonoBehaviour
 
         float epoch = Time.time;
 
-        var last2 = transform.position;
+        var segmentStart = transform.position;
         foreach (var dest in nodes)
         {
 
-            float dist = Vector3.Distance(last2, dest.position);
+            float dist = Vector3.Distance(segmentStart, dest.position);
             float timeScale = speed / dist;
             float start = Time.time;
             float elapsed = 0f;
@@ -348,20 +348,20 @@ public class ProgressionAgentController : MonoBehaviour
             while ((elapsed = ((Time.time - start) * timeScale)) < 1f)
             {
                 float totElapsed = ((Time.time - epoch) * speed) / (totDist);
-                Vector3 pos = Vector3.Lerp(last2, dest.position, elapsed);
-                Vector3 dir = (dest.position - last2);
+                Vector3 pos = Vector3.Lerp(segmentStart, dest.position, elapsed);
+                Vector3 dir = (dest.position - segmentStart);
                 Vector3 target = pos
                     + Vector3.Cross(
                             dir.normalized, 
                             Vector3.up) 
                     * Mathf.Sin(Mathf.Sin(Mathf.Sin(totElapsed * xfrequency * 3.14159f) * yfrequency * 3.14159f) * amplitude * 3.14159f)
                     * 0.13f;
-                transform.rotation = Quaternion.LookRotation((dest.position - last2 - Vector3.Project(dest.position - last2, Vector3.up)).normalized, Vector3.up);
+                transform.rotation = Quaternion.LookRotation((dest.position - segmentStart - Vector3.Project(dest.position - segmentStart, Vector3.up)).normalized, Vector3.up);
                 transform.position = target;
                 yield return null;
             }
 
-            last2 = dest.position;
+            segmentStart = dest.position;
         }
 
         this.agentActionSystem.enabled = true;

@@ -10,16 +10,16 @@ public class TransitionText : ITranslateable
     [Translateable] public string title;
     [Translateable] public string subTitle;
 
-    public void Translate(string xml)
+    public void Translate(string keyPrefix)
     {
-        title = MonoSingleton<TranslationStore>.Instance[xml + ".title"];
-        subTitle = MonoSingleton<TranslationStore>.Instance[xml + ".subTitle"];
+        title = MonoSingleton<TranslationStore>.Instance[keyPrefix + ".title"];
+        subTitle = MonoSingleton<TranslationStore>.Instance[keyPrefix + ".subTitle"];
     }
 
-    public void Write(string xml, XmlWriter writer)
+    public void Write(string keyPrefix, XmlWriter writer)
     {
-        WriteField(writer, xml + ".title", title, "act title of '" + actName + "'");
-        WriteField(writer, xml + ".subTitle", subTitle, "act subtitle of '" + actName + "'");
+        WriteField(writer, keyPrefix + ".title", title, "act title of '" + actName + "'");
+        WriteField(writer, keyPrefix + ".subTitle", subTitle, "act subtitle of '" + actName + "'");
     }
 
     static void WriteField(XmlWriter writer, string id, string text, string comment)

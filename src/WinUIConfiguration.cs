@@ -12,18 +12,18 @@ public class WinUIConfiguration : ITranslateable
     public Texture2D painting;
     public string content;
 
-    public void Translate(string xml)
+    public void Translate(string keyPrefix)
     {
-        title = MonoSingleton<TranslationStore>.Instance[xml + ".title"];
+        title = MonoSingleton<TranslationStore>.Instance[keyPrefix + ".title"];
     }
 
-    public void Write(string xml, XmlWriter writer)
+    public void Write(string keyPrefix, XmlWriter writer)
     {
         writer.WriteWhitespace(System.Environment.NewLine + "\t");
         writer.WriteComment("review screen title '" + title + "'");
         writer.WriteWhitespace(System.Environment.NewLine + "\t");
         writer.WriteStartElement("field");
-        writer.WriteAttributeString("id", xml + ".title");
+        writer.WriteAttributeString("id", keyPrefix + ".title");
         writer.WriteString(title.Replace('<', '[').Replace('>', ']'));
         writer.WriteEndElement();
     }
