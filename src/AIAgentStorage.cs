@@ -25,8 +25,8 @@ public class AIAgentStorage : MonoBehaviour {
         return agent.gameObject;
     }
 
-    public string[] ListMatchingAgents(Predicate<string> b) {
-        var query = prefabs.Where((agent) => (b(agent.Key)))
+    public string[] ListMatchingAgents(Predicate<string> predicate) {
+        var query = prefabs.Where((agent) => (predicate(agent.Key)))
                            .Select((agent) => agent.Key);
 
         return query.ToArray();

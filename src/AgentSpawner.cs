@@ -57,7 +57,7 @@ public class AgentSpawner : MonoBehaviour
                         join q in customers on p equals q.qualifiedName into grp
                         select new
                         {
-                            q = p,
+                            name = p,
                             grp = grp
                         };
 
@@ -65,7 +65,7 @@ public class AgentSpawner : MonoBehaviour
         var result = from c in cartesian
                      where c.grp == null || !c.grp.Any()
                      orderby UnityEngine.Random.Range(0.0f, 1.0f)
-                     select c.q;
+                     select c.name;
 
         return new Queue<string>(result);
     }
@@ -100,7 +100,7 @@ public class AgentSpawner : MonoBehaviour
         // The save happens before the warning is displayed.
         Player.Instance.SaveGame();
 
-        NotificationInstance d = UISystem.instance.speechManager.CreateTimedNotification(
+        NotificationInstance notification = UISystem.instance.speechManager.CreateTimedNotification(
             taxAlertTitle,
             taxAlertText,
             5.0f,
@@ -108,7 +108,7 @@ public class AgentSpawner : MonoBehaviour
             taxIcon
         );
 
-        d.StartCoroutine(d.PlaySequence(null));
+        notification.StartCoroutine(notification.PlaySequence(null));
     }
 
     /// <summary>
@@ -127,7 +127,7 @@ public class AgentSpawner : MonoBehaviour
 
         Player.Instance.economy.AddDailyExpenses(playerExpenses);
 
-        BillsInstance d = UISystem.instance.speechManager.CreateTimedBills(
+        BillsInstance bills = UISystem.instance.speechManager.CreateTimedBills(
             taxAlertTitle,
             capsAmount.ToString(),
             Player.Instance.economy.money.ToString(),
@@ -136,7 +136,7 @@ public class AgentSpawner : MonoBehaviour
             taxIcon
         );
 
-        d.StartCoroutine(d.PlaySequence(null));
+        bills.StartCoroutine(bills.PlaySequence(null));
         Player.Instance.SaveGame();
     }
 

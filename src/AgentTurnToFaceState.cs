@@ -3,7 +3,7 @@ using UnityEngine;
 public class AgentTurnToFaceState : AgentActionSystem.State
 {
     public Vector3 target = Vector3.zero;
-    public Transform ttarget;
+    public Transform targetTransform;
     public AgentTurnToFaceState(Vector3 target)
     {
         this.target = target;
@@ -11,13 +11,13 @@ public class AgentTurnToFaceState : AgentActionSystem.State
 
     public AgentTurnToFaceState(Transform target)
     {
-        this.ttarget = target;
+        this.targetTransform = target;
     }
 
     public override bool Update(Context context)
     {
         Transform agentTransform = context.navAgent.transform;
-        Vector3 targetWithoutY = ttarget != null ? ttarget.position : target;
+        Vector3 targetWithoutY = targetTransform != null ? targetTransform.position : target;
         targetWithoutY = Vector3.ProjectOnPlane(targetWithoutY - agentTransform.position, Vector3.up);
         Quaternion currentToTargetRotation = Quaternion.LookRotation((targetWithoutY).normalized, Vector3.up);
         agentTransform.rotation = Quaternion.RotateTowards(agentTransform.rotation, currentToTargetRotation, (90.0f + Quaternion.Angle(agentTransform.rotation, currentToTargetRotation)) * Time.deltaTime);

@@ -3,7 +3,7 @@ using UnityEngine;
 public class AgentTurnToMatchRotation : AgentActionSystem.State
 {
     public Quaternion target;
-    public Transform ttarget;
+    public Transform targetTransform;
 
     /// <summary>
     /// The given rotation is flattened to its horizontal heading so the agent never tilts.
@@ -15,7 +15,7 @@ public class AgentTurnToMatchRotation : AgentActionSystem.State
 
     public AgentTurnToMatchRotation(Transform target)
     {
-        this.ttarget = target;
+        this.targetTransform = target;
     }
 
     /// <summary>
@@ -26,7 +26,7 @@ public class AgentTurnToMatchRotation : AgentActionSystem.State
     public override bool Update(Context context)
     {
         Transform agentTransform = context.navAgent.transform;
-        Quaternion targetRotation = ttarget != null ? ttarget.rotation : target;
+        Quaternion targetRotation = targetTransform != null ? targetTransform.rotation : target;
         agentTransform.rotation = Quaternion.RotateTowards(agentTransform.rotation, targetRotation, (180.0f + 180.0f * (Quaternion.Angle(agentTransform.rotation, targetRotation)/180.0f) * (Quaternion.Angle(agentTransform.rotation, targetRotation) / 180.0f)) * Time.deltaTime);
 
         return Quaternion.Angle(agentTransform.rotation, targetRotation) > 0.5f;

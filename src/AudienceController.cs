@@ -11,7 +11,7 @@ public class AudienceController : MonoBehaviour
     public AudioSource audienceEndSource;
     public static AudienceController instance { get; private set; }
     public AudioClip MenuIntro;
-    private bool starting;
+    private bool fadingOut;
     private bool AudienceQuiet;
 
     public float audienceStartVolume;
@@ -54,10 +54,10 @@ public class AudienceController : MonoBehaviour
     }
     IEnumerator _FadeIn()
     {
-        // A later _FadeOut sets starting to true, which ends this fade-in early.
-        this.starting = false;
+        // A later _FadeOut sets fadingOut to true, which ends this fade-in early.
+        this.fadingOut = false;
         this.AudienceQuiet = false;
-        while (this.audienceLoopSource.volume < this.audienceStartVolume && !this.starting){
+        while (this.audienceLoopSource.volume < this.audienceStartVolume && !this.fadingOut){
             this.audienceLoopSource.volume = Mathf.MoveTowards(this.audienceLoopSource.volume, this.audienceStartVolume, fadeSpeed * Time.deltaTime);
             yield return null;
         }
@@ -71,7 +71,7 @@ public class AudienceController : MonoBehaviour
             // The end clip plays only on the first hush, not again while already quiet.
             this.audienceEndSource.Play();
         }
-        this.starting = true;
+        this.fadingOut = true;
         while(this.audienceLoopSource.volume > 0.0f)
         {
             this.audienceLoopSource.volume = Mathf.MoveTowards(this.audienceLoopSource.volume, 0, fadeSpeed * Time.deltaTime);

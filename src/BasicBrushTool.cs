@@ -180,10 +180,10 @@ public class BasicBrushTool : BrushTool
                     DrawLine(mousePos, 16);
                 }
 
-                RectTransform rT2 = GetComponentInParent<Canvas>().GetComponent<RectTransform>();
+                RectTransform rootRect = GetComponentInParent<Canvas>().GetComponent<RectTransform>();
                 // The stroke is recorded in canvas-texture space, scaled by the ratio of the root
                 // UI size to the texture size.
-                strokeRecorder.UpdateStroke(new Vector2(mousePos.x * rT2.sizeDelta.x / canvasTexture.width, mousePos.y * rT2.sizeDelta.y / canvasTexture.height));
+                strokeRecorder.UpdateStroke(new Vector2(mousePos.x * rootRect.sizeDelta.x / canvasTexture.width, mousePos.y * rootRect.sizeDelta.y / canvasTexture.height));
 
             }
             else if (canvasRect.Contains(mousePos))

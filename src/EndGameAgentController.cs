@@ -147,7 +147,7 @@ public class EndGameAgentController : MonoBehaviour
         float sp = UnityEngine.Random.Range(0.1f, 0.8f);
         float noise = UnityEngine.Random.Range(0.1f, 1.5f);
 
-        float b = GetComponent<NavMeshAgent>().speed;
+        float speed = GetComponent<NavMeshAgent>().speed;
 
         float totDist = 0;
         {
@@ -168,7 +168,7 @@ public class EndGameAgentController : MonoBehaviour
             float dist = Vector3.Distance(pos, node.position);
             // Segment time is dist / speed; a node at the current position gives dist 0 and an
             // infinite scale, so that segment ends at once.
-            var tScale = b/dist;
+            var tScale = speed/dist;
             var start = Time.time;
             var elapsed = 0.0f;
             // elapsed runs 0 to 1 over the segment; e.g. speed 2 and 6 units take 3 seconds.
@@ -176,7 +176,7 @@ public class EndGameAgentController : MonoBehaviour
             {
                 // Fraction of the whole path covered by time, used so the sway phase is continuous
                 // across segments.
-                float totElapsed = ((Time.time - epoch) * b) / totDist;
+                float totElapsed = ((Time.time - epoch) * speed) / totDist;
 
                 // Offset is perpendicular to the segment and limited to 0.13 units either side.
                 Vector3 target = Vector3.Lerp(pos, node.position, elapsed) +
@@ -218,7 +218,7 @@ public class EndGameAgentController : MonoBehaviour
         float sp = UnityEngine.Random.Range(0.1f, 0.8f);
         float noise = UnityEngine.Random.Range(0.1f, 1.5f);
 
-        float b = GetComponent<NavMeshAgent>().speed;
+        float speed = GetComponent<NavMeshAgent>().speed;
 
         float totDist = 0;
         {
@@ -235,12 +235,12 @@ public class EndGameAgentController : MonoBehaviour
         foreach (var node in nodes)
         {
             float dist = Vector3.Distance(pos, node.position);
-            var tScale = b / dist;
+            var tScale = speed / dist;
             var start = Time.time;
             var elapsed = 0.0f;
             while ((elapsed = (Time.time - start) * tScale) < 1.0f)
             {
-                float totElapsed = ((Time.time - epoch)*b)/totDist;
+                float totElapsed = ((Time.time - epoch)*speed)/totDist;
 
                 Vector3 target = Vector3.Lerp(pos, node.position, elapsed) +
                 Vector3.Cross((node.position - pos).normalized, Vector3.up) * Mathf.Sin((Mathf.Sin(Mathf.Sin(totElapsed * p*Mathf.PI)*sp*Mathf.PI) * noise*Mathf.PI))*0.13f;

@@ -35,15 +35,15 @@ public class EndGameSequencer : MonoBehaviour
 	{
         // Grants DiscoverAllEndings only when all four act 3 achievements read successfully and
         // are set.
-        var achivements = MonoSingleton<Player>.Instance.steam;
+        var steam = MonoSingleton<Player>.Instance.steam;
         bool act1, act2, act3, act4;
-        if (achivements.GetUserAchievement(SteamIntegration.Achivement.CompleteAct3_1, out act1) &&
-            achivements.GetUserAchievement(SteamIntegration.Achivement.CompleteAct3_2, out act2) &&
-            achivements.GetUserAchievement(SteamIntegration.Achivement.CompleteAct3_3, out act3) &&
-            achivements.GetUserAchievement(SteamIntegration.Achivement.CompleteAct3_4, out act4) &&
+        if (steam.GetUserAchievement(SteamIntegration.Achivement.CompleteAct3_1, out act1) &&
+            steam.GetUserAchievement(SteamIntegration.Achivement.CompleteAct3_2, out act2) &&
+            steam.GetUserAchievement(SteamIntegration.Achivement.CompleteAct3_3, out act3) &&
+            steam.GetUserAchievement(SteamIntegration.Achivement.CompleteAct3_4, out act4) &&
             act1 && act2 && act3 && act4)
         {
-            achivements.SetUserAchievement(SteamIntegration.Achivement.DiscoverAllEndings);
+            steam.SetUserAchievement(SteamIntegration.Achivement.DiscoverAllEndings);
         }
 
         StartCoroutine(Sequence());

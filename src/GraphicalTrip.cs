@@ -6,20 +6,20 @@ public class GraphicalTrip : MonoBehaviour {
     public Image whiteScreen;
     public Image whiteVignette;
     private bool active = false;
-    Color c;
-    Color c2;
+    Color screenColor;
+    Color vignetteColor;
     public float duration;
 
     float totalTime = 0;
 
 	// Use this for initialization
 	void Start () {
-        c = whiteScreen.color;
-        c2 = whiteVignette.color;
-        c.a = 1;
-        c2.a = 1;
-        whiteScreen.color = c;
-        whiteVignette.color = c2;
+        screenColor = whiteScreen.color;
+        vignetteColor = whiteVignette.color;
+        screenColor.a = 1;
+        vignetteColor.a = 1;
+        whiteScreen.color = screenColor;
+        whiteVignette.color = vignetteColor;
 
         // The cross-fade alpha multiplies the colour's, so the colours are opaque and the fade
         // starts at zero: both overlays fade from invisible to full over 30 seconds.
@@ -36,8 +36,8 @@ public class GraphicalTrip : MonoBehaviour {
             totalTime += Time.deltaTime;
             // Adds 1/100 alpha per second to the cached colours only; they are not written back to
             // the images.
-            c.a = c.a + Time.deltaTime * (1f / 100f);
-            c2.a = c2.a + Time.deltaTime * (1f / 100f);
+            screenColor.a = screenColor.a + Time.deltaTime * (1f / 100f);
+            vignetteColor.a = vignetteColor.a + Time.deltaTime * (1f / 100f);
         }
     }
 }

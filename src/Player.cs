@@ -257,12 +257,12 @@ public class Player : MonoSingleton<Player>
             UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false).GetComponentInChildren<CanvasPainter>(true).EnableLazyBrushTool(highlight: false);
         if (playerSaveData.easelPainting.hasPainting)
         {
-            var easelIndexer = FindObjectOfType<InteractableEasel>();
-            easelIndexer.StartNewPainting();
+            var currentEasel = FindObjectOfType<InteractableEasel>();
+            currentEasel.StartNewPainting();
             var panel = UISystem.instance.GetPanel<CanvasPainterUI>(UISystem.Panel.EASEL, false);
             var painter = panel.GetComponentInChildren<CanvasPainter>(true);
-            Debug.Log("Going for: " + easelIndexer.painting.GetComponent<MeshRenderer>());
-            painter.NewPainting(easelIndexer.painting.GetComponent<MeshRenderer>(), playerSaveData.easelPainting.GetTexture(), new StrokeRecorder(playerSaveData.easelPainting.strokeRecord));
+            Debug.Log("Going for: " + currentEasel.painting.GetComponent<MeshRenderer>());
+            painter.NewPainting(currentEasel.painting.GetComponent<MeshRenderer>(), playerSaveData.easelPainting.GetTexture(), new StrokeRecorder(playerSaveData.easelPainting.strokeRecord));
         }
 
         this.historicalPaintings = playerSaveData.historicalPaintings.ToList();

@@ -33,18 +33,18 @@ public class ProgressBar : MonoBehaviour
             // Before Start the value is only stored.
             if (!outer || !inner) { return; }
 
-            Vector2 newScale = outer.sizeDelta;
+            Vector2 newSize = outer.sizeDelta;
             if (horizontal)
             {
                 // For example an outer width of 200 and a delta of 0.25 gives an inner width of
                 // 50; the other axis stays the full outer size.
-                newScale.x *= value;
+                newSize.x *= value;
             }
             else
             {
-                newScale.y *= value;
+                newSize.y *= value;
             }
-            inner.sizeDelta = newScale;
+            inner.sizeDelta = newSize;
         }
     }
 }

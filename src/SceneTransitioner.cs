@@ -215,9 +215,9 @@ public class SceneTransitioner : MonoSingleton<SceneTransitioner>
         yield return new WaitForSeconds(0.5f);
 
         // An act with no matching TransitionText entry shows an empty title and subtitle.
-        var blip = transitionText.FirstOrDefault(e => e.actName.Equals(name));
-        transitionTextTitle.text = blip != null ? blip.title : string.Empty;
-        transitionTextSubtitle.text = blip != null ? blip.subTitle : string.Empty;
+        var actText = transitionText.FirstOrDefault(e => e.actName.Equals(name));
+        transitionTextTitle.text = actText != null ? actText.title : string.Empty;
+        transitionTextSubtitle.text = actText != null ? actText.subTitle : string.Empty;
 
         // Every card graphic except the subtitle. Anonymous types compare by value, so Except
         // drops the pair whose color and graphic match the subtitle. This lets the subtitle fade

@@ -37,9 +37,9 @@ public class TextTruncator : Text
     }
     IEnumerator WriteText()
     {
-        string p = text;
+        string fullText = text;
         text = string.Empty;
-        var enumerator = p.GetEnumerator();
+        var enumerator = fullText.GetEnumerator();
         while (enumerator.MoveNext())
         {
             var c = enumerator.Current;
