@@ -152,8 +152,8 @@ public class InteractableEasel : AgentInteractable
                 // frame.
                 iContext.actionQueue.QueueAction(new AgentStateSequence(
                     new AgentCustomState() { onEnter = new Command() { func = (ctx, o) => { ctx.navAgent.GetComponent<NavMeshObstacle>().enabled = false; ctx.navAgent.enabled = true; ctx.navAgent.avoidancePriority = 0; } }, onLateUpdate = new CommandB() { func = (ctx, o) => false } },
-                    new AgentMoveToState(result.paintingPlacementLocation.GetComponent<InteractablePainting>().interactionPoint),
-                    new AgentTurnToMatchRotation(result.paintingPlacementLocation.GetComponent<InteractablePainting>().GetInteractionRotation(iContext.agent)),
+                    new AgentMoveToState(result.paintingPlacementLocation.interactionPoint),
+                    new AgentTurnToMatchRotation(result.paintingPlacementLocation.GetInteractionRotation(iContext.agent)),
                     new AgentCustomState() { onEnter = new Command() { func = (ctx, o) => ctx.navAgent.avoidancePriority = 50 }, onLateUpdate = new CommandB() { func = (ctx, o) => false } },
                     new PayForwardState() { iContext = iContext, target = result.paintingPlacementLocation }
                     ));
@@ -175,7 +175,7 @@ public class InteractableEasel : AgentInteractable
             public AgentInteractionContext iContext;
             public override bool LateUpdate(AgentActionSystem.State.Context context)
             {
-                context.navAgent.GetComponent<NavMeshAgent>().enabled = false;
+                context.navAgent.enabled = false;
                 context.navAgent.GetComponent<NavMeshObstacle>().enabled = true;
                 target.SendMessage("OnAgentInteract", iContext);
                 // Runs for a single frame only, because returning false ends the state.

@@ -94,7 +94,7 @@ public class PaintingInspectorUI : MonoBehaviour
         session = new Session();
         session.agentContext = context;
         session.painting = caller;
-        session.container = caller.GetComponent<InteractablePainting>().container;
+        session.container = caller.container;
         session.onFinished = onFinished;
 
         nameText.text = session.container.GetPainting().score.name;

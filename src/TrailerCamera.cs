@@ -58,7 +58,7 @@ public class TrailerCamera : MonoBehaviour {
         if(Input.GetKeyUp(KeyCode.RightControl))
         {
             // Scene transitions are blocked while Right Ctrl is held and re-enabled on release.
-            MonoSingleton<SceneTransitioner>.Instance.GetComponent<SceneTransitioner>().enabled = true;
+            MonoSingleton<SceneTransitioner>.Instance.enabled = true;
             // The chosen clip is applied only on release, except 8 and 9 which are also set at
             // once.
             anmtr.SetInteger("Clip", saveChoice);
@@ -74,7 +74,7 @@ public class TrailerCamera : MonoBehaviour {
     }
     void setClip()
     {
-        MonoSingleton<SceneTransitioner>.Instance.GetComponent<SceneTransitioner>().enabled = false;
+        MonoSingleton<SceneTransitioner>.Instance.enabled = false;
         if (Input.GetKeyDown(KeyCode.Keypad0))
         {
             saveChoice = 0;
