@@ -61,8 +61,11 @@ public class AmbienceGenerator : MonoBehaviour
         // intensity 100 gives 0 for both, so clips follow back to back.
         minTime = 100.0f-intensity;
         maxTime = minTime * 3.0f;
-        if (loopSource != null) loopSource.clip = loop;
-        if (loopSource != null) loopSource.panStereo = 0.0f;
+        if (loopSource != null)
+        {
+            loopSource.clip = loop;
+            loopSource.panStereo = 0.0f;
+        }
         StartCoroutine(LoopFade());
         StartCoroutine(PlayClip1(clipSource1, effectMinVolume, effectMaxVolume));
         StartCoroutine(PlayClip2(clipSource2, effectMinVolume, effectMaxVolume));
